@@ -1,0 +1,8 @@
+namespace Beans.Enums
+{
+    public enum DataType { 
+        System,
+        Pharma,
+        Catalogue
+    }
+}

@@ -1,0 +1,10 @@
+namespace Beans
+{
+    public enum LivelloPrivacy
+    {
+        Nessuno,
+        SoloMedico,
+        MedicoECollaboratori,
+        Tutti
+    }
+}

@@ -1,0 +1,9 @@
+namespace Beans
+{
+    public enum TipoAllegato
+    {
+        Dato,
+        Immagine,
+        Blob
+    }
+}

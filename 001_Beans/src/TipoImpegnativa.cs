@@ -1,0 +1,7 @@
+namespace Beans
+{
+    public enum TipoImpegnativa
+    {
+        ACC, TER, RIA
+    }
+}

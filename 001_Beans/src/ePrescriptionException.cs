@@ -1,0 +1,28 @@
+using System;
+
+namespace Beans
+{
+	[Serializable()]
+	public class ePrescriptionException : Exception
+	{
+		private ePrescriptionErrorType errortype;
+
+		public ePrescriptionException(){}
+
+		public ePrescriptionException(string message): base (message){}
+
+		public ePrescriptionException(string message, Exception inner):base (message, inner){}
+
+		protected ePrescriptionException(System.Runtime.Serialization.SerializationInfo info,System.Runtime.Serialization.StreamingContext context){}
+
+		public ePrescriptionException(ePrescriptionErrorType errortype, string message):base(message)
+		{
+			this.errortype = errortype;
+		}
+
+		public ePrescriptionErrorType ErrorType 
+		{
+			get { return errortype; }
+		}
+	}
+}

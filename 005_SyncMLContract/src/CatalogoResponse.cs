@@ -1,0 +1,6 @@
+namespace SyncMLContract {
+  public class CatalogoResponse : UpdaterResponse
+  {
+    public string VersionSetup { get; set; }
+  }
+}

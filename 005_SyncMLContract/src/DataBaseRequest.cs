@@ -1,0 +1,6 @@
+namespace SyncMLContract {
+  public class DataBaseRequest
+  {
+    public string Version { get; set; }
+  }
+}

@@ -1,0 +1,13 @@
+namespace SyncMLContract {
+  public enum MethodClass
+  {
+    PATIENT,
+    USER,
+    TOKENS,
+    DELSTORY,
+    DELSTORYPATIENT,
+    PRESCRIPTIONS,
+    AGENDAE,
+    DELSTORYTABLE,
+  }
+}

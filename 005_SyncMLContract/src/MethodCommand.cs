@@ -1,0 +1,8 @@
+namespace SyncMLContract {
+  public enum MethodCommand
+  {
+    DELETE,
+    GET,
+    PUT,
+  }
+}

@@ -1,0 +1,6 @@
+namespace SyncMLContract {
+  public class SyncMLDelStoryRequest : SyncMLBaseRequest
+  {
+    public string PatientId { get; set; }
+  }
+}

@@ -1,0 +1,8 @@
+namespace SyncMLContract
+{
+    public class SyncMLPatientRequest : SyncMLBaseRequest
+    {
+        public string PatientId { get; set; }
+    }
+    
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace SyncMLContract {
+  public class SyncMLPatientRequestGet : SyncMLPatientRequest
+  {
+    public DateTime TimeRilascio { get; set; }
+  }
+}

@@ -1,0 +1,6 @@
+namespace SyncMLContract {
+  public class SyncMLTokensRequestPut : SyncMLBaseRequest
+  {
+    public string Data { get; set; }
+  }
+}

@@ -1,0 +1,6 @@
+namespace SyncMLContract {
+  public class SyncMLUserRequest : SyncMLBaseRequest
+  {
+    public string UserId { get; set; }
+  }
+}

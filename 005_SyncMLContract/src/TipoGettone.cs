@@ -1,0 +1,12 @@
+namespace SyncMLContract {
+  public enum TipoGettone
+  {
+    PazienteCancellato,
+    Titolare,
+    Paziente,
+    Tabella,
+    Agenda,
+    Rubrica,
+    Opzioni,
+  }
+}
