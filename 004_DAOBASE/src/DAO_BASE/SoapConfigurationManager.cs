@@ -17,7 +17,6 @@ using Utility.SoapClient;
 using System.Reflection;
 using Beans;
 using System.IO;
-using Utility.Tools;
 
 namespace DAO_BASE
 {

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Utility;
 using DAO.Sylenor;
-using Utility.Tools;
-using DAO.Sylenor.Proxies;
 using Beans;
 
 namespace DAO.Sylenor

@@ -5,14 +5,10 @@
  * count.
  */
 using System;
-using Utility.Soap;
 using System.Security.Cryptography.X509Certificates;
-using Utility.Tools;
 using Utility;
-using DAO.Sylenor.Proxies;
 using Utility.SoapClient;
 using DAO.Sylenor;
-using Utility.Tools.Logger;
 
 namespace DAO.Sylenor
 {

@@ -1,7 +1,6 @@
 using DAO_BASE;
 using log4net;
 using Microsoft.Win32;
-using Seldevia.BusinessLogic.Managers;
 using Elvetia.Log;
 using Elvetia.Queue.Consumer;
 using System;
