@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Beans.Core;
 using Beans.Interface;
 using System.Xml.Serialization;
 

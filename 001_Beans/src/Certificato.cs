@@ -1,5 +1,4 @@
 using System;
-using Beans.Core;
 using Beans.Interface;
 
 namespace Beans

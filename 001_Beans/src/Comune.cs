@@ -2,16 +2,6 @@ using System;
 
 namespace Beans
 {
-    public interface IComune {
-
-        String Nome { get; set; }
-        String CodiceCatastale { get; set; }
-        String CodiceIstat { get; set; }
-        String Provincia { get; set; }
-        String Cap { get; set; }
-        String CodiceRegione { get; set; }
-    }
-
     public class Comune : IComune
     {
 

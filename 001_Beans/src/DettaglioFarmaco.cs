@@ -52,6 +52,28 @@ namespace Beans
         conferma_nota = 1508,
         conferma_particolarita = 1509,
         conferma_prescrivibilita = 1510,
+
+        //Nomi senza corrispondente sopra
+        ATC_PTPA = 2000, AIC_INNUMERO, AIC_PRECEDENTESSN, FARMACODAREGISTRARE, FLAGALERT_NOSRESTR, LEGGE, REGIONE_NOTAINFORMATIVA,
+        REGOLA_PRESCRIZIONE, ESTDINAMICO_NOTA, POSOLOGIA_TEXT, DESC_ALTERNATIVA, PRINCIPIOATTIVO_DESL, PRINCIPIOATTIVO_DESERN,
+        PRINCIPIOATTIVO_DESF, PRINCIPIOATTIVO_DESN, PRINCIPIOATTIVO_DESST, TERAPIA_CODICEBASE32, TIPO_GOM,
+        CodiceAic, MwTipoProdotto, ConfrontoTerapeutico, DescrizioneMwFarmacoFacilitato,
+
+        //Altri nomi degli stessi dettagli
+        AIC_ATC = testo_atc, AIC_CONFEZIONE = tipo_prodotto, AIC_CONTENITORE = contenitore, AIC_FORMAFARMACEUTICA = forma,
+        AIC_INDITTA = ragione_sociale_ditta, AIC_LIVTEMPERATURA = temperatura, AIC_PLADIFFERENZA = prezzo_rif_generico,
+        AIC_PLANORMALE = differenza_con_prezzo_rif, AIC_PTFCODICEFORMAFARMA = codice_forma, AIC_PTPFATTIVO = codice_principio_attivo,
+        ATC = codice_atc, CLASSE = classe, DENOMINAZIONE = nome, DETTAGLIO_RICETTA = tipo_ricetta, DETTAGLIOREG_NOTA = nota_ssn,
+        DETTAGLIOREG_TIPO = commercio, FASCIA = euro, PRESCRIBIBILE = prescrivibilita, REGIONE_NOTA = registro_usl,
+        DENOMINAZIONE_RICETTA = descrizione_tipo_ricetta, DETTAGLIO_PRESCRIBIBILITA = descrizione_prescrivibilita,
+        ESTREGOLA_PRESCRIZIONE = descrizione_regime_ssn, EXDINAMICO_NOTA = codice_monografia, AIC_ECCIPIENTI = composizione,
+        AIC_PARTICOLARITACOD = particolarita, AIC_PARTICOLARITADES = descrizione_particolarita, AIC_PRESCRIBIBILITACOD = id_prescrivibilita,
+        AIC_PRESCRIBIBILITATESTO = conferma_nota, AIC_PARTICOLARITATESTO = conferma_particolarita,
+        CODIFICAFORMAFARMACEUTICARIDOTTA = codice_forma_ridotto,
+        CodiceMwForma = codice_forma, CodiceNotaParticolaritaDelGiorno = particolarita, CodicePrescrivibilita = prescrivibilita,
+        CodiceTipRic = tipo_ricetta, Componente = principio_attivo, CodiceNota = nota_ssn, CodiceClasse = classe,
+        TabellaEq = registro_usl, CodicePa = codice_principio_attivo, DescrizioneFarmaco = nome, AtcCode = codice_atc,
+        CodiceComponente = codice_principio_attivo,
     }
 
 }

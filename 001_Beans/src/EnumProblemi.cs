@@ -4,13 +4,15 @@ namespace Beans
     /// Specifica se l'allergia deriva da un ipersensibilità o da un allergia 
     /// </summary>
     public enum TipoAllergia { 
-        INTOLLERANZA,ALLERGIA
+        INTOLLERANZA,ALLERGIA,Problema,
+        Intolleranza = INTOLLERANZA
     }
     public enum TipoDiagnosi { 
-        IpotesiDiagnostica, DiagnosiAccertata, Problema
+        IpotesiDiagnostica, DiagnosiAccertata, Problema, Principale, Secondaria
     }
 
     public enum TipoCodice { 
-        AIC,ICD9
+        AIC,ICD9,
+        Minsan = AIC
     }
 }

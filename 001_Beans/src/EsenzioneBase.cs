@@ -2,13 +2,6 @@ using System;
 
 namespace Beans
 {
-    public interface IEsenzioneBase
-    {
-        String Codice { get; set; }
-        String Nome { get; set; }
-        String Sigla { get; set; }
-    }
-
     public class EsenzioneBase:IEsenzioneBase
     {
         String codice;

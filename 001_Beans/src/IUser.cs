@@ -24,7 +24,9 @@ namespace Beans
         /// </summary>
         Collaboratore,
         CLM = 5,
-        Infermiere = 6
+        Infermiere = 6,
+        MEDICO, TS, SPECIALISTA, Anonimo, Estraneo, Professionista,
+        SOSTITUTO = Sostituto, sostituto = Sostituto, titolare = Titolare, PDS = Titolare
     }
     public enum TipoContratto
     {
@@ -33,7 +35,8 @@ namespace Beans
         MCA = 2,
         MSP = 3,
         MSA = 4,
-        MTI = 5
+        MTI = 5,
+        Mmg = MMG, Pls = PLS, MedicoCardiologo = MCA, MedicoServizioPronto = MSP, MedicoSerivizioAssociato = MSA, MedicoTipoInferniera = MTI
     }
     #endregion
 

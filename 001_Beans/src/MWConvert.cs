@@ -480,7 +480,7 @@ namespace Beans
             if (nodo.SelectSingleNode("data_scadenza") != null)
             {
                 data = nodo.SelectSingleNode("data_scadenza").InnerText;
-                if (!String.IsNullOrEmpty(data)) esenzione.DataRilascio = DateTime.ParseExact(data, MW_FORMAT_TEMPLATE, theCultureInfo);
+                if (!String.IsNullOrEmpty(data)) esenzione.DataScadenza = DateTime.ParseExact(data, MW_FORMAT_TEMPLATE, theCultureInfo);
             }
 
             // numero
@@ -592,8 +592,8 @@ namespace Beans
                 if (nodoPaziente.SelectSingleNode("sesso") != null)
                 {
                     data = nodoPaziente.SelectSingleNode("sesso").InnerText;
-                    if ("F".Equals(data)) paziente.Sesso = Beans.Sesso.Femmina;
-                    if ("M".Equals(data)) paziente.Sesso = Beans.Sesso.Maschio;
+                    if ("F".Equals(data)) paziente.Sesso = Sesso.Femmina;
+                    if ("M".Equals(data)) paziente.Sesso = Sesso.Maschio;
                 }
 
                 if (nodoPaziente.SelectSingleNode("e-mail") != null)

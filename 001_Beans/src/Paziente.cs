@@ -238,8 +238,8 @@ namespace Beans
                     value = IdMw.IdEsa;
                     break;
                 case "sesso":
-                    // Only Sesso.Maschile gives "M"; every other value of the enum gives "F".
-                    value = this.Sesso == Sesso.Maschile ? "M" : "F";
+                    // Only Sesso.Maschio gives "M"; every other value of the enum gives "F".
+                    value = this.Sesso == Sesso.Maschio ? "M" : "F";
                     break;
                 case "domicilio_comune":
                     value = Domicilio.Comune.Nome;

@@ -6,6 +6,8 @@ namespace Beans
         Macchina,
         Database,
         Sistema,
-        Titolare
+        Titolare,
+        OPT, REGISTRY, USER_NO_FILE_FARMACI_CARDIO, Ini, Opzioni, Associato,
+        USER = Utente, OPT_MACCHINA = Macchina
     }
 }

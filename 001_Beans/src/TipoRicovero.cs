@@ -11,6 +11,8 @@ namespace Beans
         /// ricovero nella lista di tipo speciale
         SuggeritoEProgrammato,
         /// ricovero d'urgenza
-        Urgente 
+        Urgente,
+        FuoriLea, Big5,
+        Ordinario = Programmato
     }
 }

@@ -10,6 +10,9 @@ namespace Beans
         Adp,
         Adt,
         Aap,
-        Rsa
+        Rsa,
+        ADP_SOLSAN, PIP_DI_PALLIATIVE, Ambulatoriale, Telefonica, NeuropsichiatriaInfantile, AssistenzaDiabetologica, AssistenzaDomiciliare, Palliative,
+        ACCERTAMENTO, PPIP_INSFARMA, PPIP_INSMEDGEN, PRESCRIZIONE, VISITA_DIURNA, VISITA_DENTISTICA, VISITA_AMBULATORIALE,
+        ADI = Adi, ADP = Adp
     }
 }

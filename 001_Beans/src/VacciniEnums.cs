@@ -36,6 +36,7 @@ namespace Beans
         /// <summary>
         /// Recuperare o da fare
         /// </summary>
-        DaFare
+        DaFare,
+        SOMMINISTRATE = Eseguiti, NON_SOMMINISTRATE = DaFare
     }
 }

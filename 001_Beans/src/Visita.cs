@@ -1,6 +1,5 @@
 using System;
 using Beans.Interface;
-using Errors;
 
 namespace Beans
 {

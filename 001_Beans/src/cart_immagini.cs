@@ -1,5 +1,4 @@
 using System;
-using Beans.Core;
 
 namespace Beans
 {

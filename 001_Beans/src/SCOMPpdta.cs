@@ -1,0 +1,6 @@
+namespace Beans
+{
+    public class SCOMPpdta : SCOMPpdta3
+    {
+    }
+}
