@@ -5,8 +5,8 @@ using Elvetia.Sylenor.Contract;
 using Beans;
 using System.Runtime.InteropServices;
 using DAO.ProjectsManager;
-using Elvetia.Sylenor.Contract.Resources;
 using Utility;
+using Utils = Elvetia.Sylenor.Contract.Utils;
 
 namespace DAO
 {

@@ -22,6 +22,22 @@ namespace Elvetia.Sylenor.Contract
         }
 
         /// <summary>
+        /// Legge un'opzione sì/no ("S", "SI", "Y", "1", "TRUE" / "N", "NO", "0", "FALSE"); altrimenti il valore predefinito
+        /// </summary>
+        public static bool StrToYesNo(string valore, bool predefinito)
+        {
+            switch ((valore ?? string.Empty).Trim().ToUpper())
+            {
+                case "S": case "SI": case "Y": case "YES": case "1": case "TRUE":
+                    return true;
+                case "N": case "NO": case "0": case "FALSE":
+                    return false;
+                default:
+                    return predefinito;
+            }
+        }
+
+        /// <summary>
         /// Converte il codice minsan in base 32 (6 caratteri) nel codice a 9 cifre
         /// </summary>
         public static string Base32ToMinsan(string base32)

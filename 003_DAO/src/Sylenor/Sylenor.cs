@@ -15,17 +15,7 @@ using Beans.Controls;
 using Elvetia.Sylenor.Contract;
 
 
-using Elvetia.Sylenor.Contract.Cache;
-using Elvetia.Sylenor.Contract.Structures;
-using Elvetia.Sylenor.Contract.Messages;
-using Elvetia.Sylenor.Contract.Interfaces;
-using Elvetia.Sylenor.Contract.Exceptions;
-using Elvetia.Sylenor.Contract.Enumerators;
-using Elvetia.Sylenor.Contract.Utilities;
 using System.Runtime.CompilerServices;
-using Elvetia.Sylenor.Contract.FactoryComponents;
-using Elvetia.Sylenor.Gestors.MemoryGestor.Controller;
-using Elvetia.Sylenor.Contract.Controller.Interfaces;
 
 using MilleBridge.Adapter;
 using DAO.MillePat;
