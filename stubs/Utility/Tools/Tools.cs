@@ -36,20 +36,30 @@ namespace Utility
             return SetValue(xd, null, xpath, value);
         }
 
-        /// <summary>Scrive il valore nel nodo (elemento o attributo) indicato; un attributo che manca viene creato.</summary>
+        /// <summary>Scrive il valore nel nodo (elemento o attributo) indicato; i nodi semplici che mancano lungo il percorso vengono creati.</summary>
         public static XmlDocument SetValue(XmlDocument xd, XmlNamespaceManager nsm, string xpath, string value)
         {
-            XmlNode node = nsm == null ? xd.SelectSingleNode(xpath) : xd.SelectSingleNode(xpath, nsm);
-            int at = xpath.LastIndexOf("/@");
-            if (node == null && at > 0)
-            {
-                XmlElement owner = (nsm == null ? xd.SelectSingleNode(xpath.Substring(0, at)) : xd.SelectSingleNode(xpath.Substring(0, at), nsm)) as XmlElement;
-                if (owner != null)
-                    node = owner.SetAttributeNode(xpath.Substring(at + 2), "");
-            }
+            XmlNode node = Crea(xd, nsm, xpath);
             if (node != null)
                 node.InnerText = value ?? string.Empty;
             return xd;
+        }
+
+        /// <summary>Il nodo indicato; se manca ed è un nome semplice (elemento o attributo, senza predicati) lo aggiunge al padre, creato allo stesso modo.</summary>
+        static XmlNode Crea(XmlDocument xd, XmlNamespaceManager nsm, string xpath)
+        {
+            XmlNode node = nsm == null ? xd.SelectSingleNode(xpath) : xd.SelectSingleNode(xpath, nsm);
+            int slash = xpath.LastIndexOf('/');
+            string nome = xpath.Substring(slash + 1);
+            if (node != null || slash <= 0 || xpath[slash - 1] == '/' || !System.Text.RegularExpressions.Regex.IsMatch(nome, @"^(@[\w.-]+|[\w.-]+(:[\w.-]+)?)$"))
+                return node;
+            XmlElement owner = Crea(xd, nsm, xpath.Substring(0, slash)) as XmlElement;
+            if (owner == null)
+                return null;
+            if (nome.StartsWith("@"))
+                return owner.SetAttributeNode(nome.Substring(1), "");
+            int colon = nome.IndexOf(':');
+            return owner.AppendChild(colon < 0 ? xd.CreateElement(nome) : xd.CreateElement(nome, nsm.LookupNamespace(nome.Substring(0, colon))));
         }
 
         public static int GetOccurrences(XmlDocument xd, string xpath)

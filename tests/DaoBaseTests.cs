@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml;
+using DAO.Sylenor;
+using DAO_BASE;
+using Xunit;
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
+}
+
+namespace CregManagerApp.Tests
+{
+    static class AmbienteTest
+    {
+        /// <summary>Mono legge MONO_REGISTRY_PATH al primo uso del registro: i test usano un registro tutto loro, in una cartella temporanea.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Inizializza()
+        {
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "creg_reg_" + Guid.NewGuid().ToString("N")));
+        }
+    }
+
+    public class DaoBaseTests
+    {
+        static Elvetia.Sylenor.Contract.IPropertiesManager Registro { get { return ManagerProxy.getInstance().PropertiesManager; } }
+
+        [Fact]
+        public void PiemonteLeggeUrlECertificatiDelleImpostazioni()
+        {
+            Assert.Equal("", PiemonteUtility.UrlFromRegistry("sirpe_url"));
+            Assert.Null(Registro.getResource(@"mw_gate\NESSUNO", "010", null));
+
+            Assert.True(Registro.setResourceForRegion("mw_gate", "sirpe_url", "010", "https://127.0.0.1:8443/sirpe"));
+            Assert.Equal("https://127.0.0.1:8443/sirpe", PiemonteUtility.UrlFromRegistry("sirpe_url"));
+            Assert.Equal("https://127.0.0.1:8443/sirpe", Registro.getResource("mw_gate", null, null)["sirpe_url"]);
+
+            // il certificato di test manca: vale quello di produzione; nessuno dei due certificati SSL c'è
+            Assert.Equal("CN=gateway-prova", PiemonteUtility.GetCriptoCertificateName().Subject);
+            Assert.Null(PiemonteUtility.GetSSLCertificateName());
+        }
+
+        [Fact]
+        public void CloudUtilityConESenzaImpostazioni()
+        {
+            string endpoint, port; bool enabled, https, sync;
+            CloudUtility.ReadCloudProperties(out endpoint, out port, out enabled, out https);
+            Assert.Equal("https://api.cloud-service.example", CloudUtility.GetCloudUrl(https, endpoint, port));
+            Assert.False(enabled);
+
+            Registro.setResourceForNation("", "CLOUD_Endpoint", "127.0.0.1");
+            Registro.setResourceForNation("", "CLOUD_Port", "8080");
+            Registro.setResourceForNation("", "CLOUD_Enabled", "True");
+            Registro.setResourceForNation("", "CLOUD_UseHttps", "false");
+            Registro.setResourceForNation("", "SYNC_Enabled", "si");
+            CloudUtility.ReadCloudProperties(out endpoint, out port, out enabled, out https);
+            Assert.Equal("http://127.0.0.1:8080", CloudUtility.GetCloudUrl(https, endpoint, port));
+            SyncUtility.ReadCloudProperties(out enabled);
+            Assert.True(enabled);
+            SyncUtility.ReadSyncProperties(out sync);
+            Assert.False(sync);
+        }
+
+        [Fact]
+        public void XsltDelProgrammaDallaCartellaXslt()
+        {
+            Assert.Equal(string.Empty, ManagerProxy.getInstance().XsltManager.getResource("manca.xsl"));
+            Assert.Contains("xsl:stylesheet", ManagerProxy.getInstance().XsltManager.getResource("MW_RICHIESTE_to_ACCERTAMENTI.xsl"));
+
+            XmlDocument ricetta = new XmlDocument();
+            ricetta.LoadXml("<Publ_Impegnativa><Elenco_impegnative><IMPEGNATIVA id_aggiuntivo='X'/></Elenco_impegnative><Elenco_prescrizioni_accertamenti/></Publ_Impegnativa>");
+            XmlDocument uscita = DaoTools.XsltTransform(ricetta, "MW_RICHIESTE_to_ACCERTAMENTI.xsl");
+            Assert.Equal("X", uscita.SelectSingleNode("/Publ_Impegnativa/Elenco_impegnative/IMPEGNATIVA/@id_aggiuntivo").Value);
+            Assert.Null(uscita.SelectSingleNode("//Elenco_prescrizioni_accertamenti"));
+        }
+
+        [Fact]
+        public void SamlAssertionRiusataDallaCacheEPasswordCambiata()
+        {
+            Registro.setResourceForNation(@"mw_gate\DOGE", "use_saml_auth", "1");
+            Registro.setResourceForNation(@"mw_gate\DOGE", "url", "https://127.0.0.1:8006/ws");
+            Registro.setResourceForNation(@"mw_gate\DOGE", "security_url", "https://127.0.0.1:8006/ws");
+            Registro.setResourceForNation(@"mw_gate\DOGE", "auth_valid_min", "30");
+            Beans.User intestatario = new Beans.User { CodiceFiscale = "RSSMRA70A01H501U", CodiceRegione = "050", CodiceAsl = "116", IdMw = new Beans.IdMwUser("0000001") };
+            Beans.Credenziali credenziali = new Beans.Credenziali { Username = "rossi", Password = "vecchia" };
+
+            var primo = SoapConfigurationManager.GetSamlAssertion("DOGE", "C.1.1", "BNCLGU80A01L219X", credenziali, intestatario);
+            Assert.Contains("BNCLGU80A01L219X", primo.Assertion);
+            Assert.Equal(primo.Created.AddMinutes(30), primo.Expires);
+            Assert.Same(primo, SoapConfigurationManager.GetSamlAssertion("DOGE", "C.1.1", "BNCLGU80A01L219X", credenziali, intestatario));
+            Assert.NotSame(primo, SoapConfigurationManager.GetSamlAssertion("DOGE", "C.1.2", "BNCLGU80A01L219X", credenziali, intestatario));
+
+            SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "nuova", "050", "116", null, null, null);
+            Assert.Throws<UnauthorizedAccessException>(() => SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "altra", "050", "116", null, null, null));
+        }
+
+        [Fact]
+        public void MailManagerInviaAlServerSmtpDelleImpostazioni()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Task<string> ricevuto = Task.Run(() => RiceviMail(server));
+            Environment.SetEnvironmentVariable("SMTP_HOST", "127.0.0.1");
+            Registro.setResourceForNation("", "smtpMailServerPort", ((IPEndPoint)server.LocalEndpoint).Port.ToString());
+
+            MailManager.sendEmail("studio@medico.it", "paziente@posta.it", "Referto", new MemoryStream(Encoding.ASCII.GetBytes("%PDF-1.4")), "referto.pdf", "In allegato il referto");
+
+            Assert.True(ricevuto.Wait(10000));
+            Assert.Contains("RCPT TO:<paziente@posta.it>", ricevuto.Result);
+            Assert.Contains("Subject: Referto", ricevuto.Result);
+            Assert.Contains("referto.pdf", ricevuto.Result);
+            server.Stop();
+        }
+
+        /// <summary>Risponde al dialogo SMTP di un solo client e restituisce comandi e dati ricevuti.</summary>
+        static string RiceviMail(TcpListener server)
+        {
+            StringBuilder ricevuto = new StringBuilder();
+            using (TcpClient client = server.AcceptTcpClient())
+            using (StreamReader reader = new StreamReader(client.GetStream()))
+            using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+            {
+                writer.WriteLine("220 localhost");
+                bool dati = false;
+                for (string riga = reader.ReadLine(); riga != null; riga = reader.ReadLine())
+                {
+                    ricevuto.AppendLine(riga);
+                    if (dati)
+                    {
+                        if (riga == ".") { dati = false; writer.WriteLine("250 OK"); }
+                    }
+                    else if (riga.StartsWith("DATA")) { dati = true; writer.WriteLine("354 avanti"); }
+                    else if (riga.StartsWith("QUIT")) { writer.WriteLine("221 ciao"); break; }
+                    else writer.WriteLine("250 OK");
+                }
+            }
+            return ricevuto.ToString();
+        }
+    }
+}
