@@ -145,11 +145,13 @@ namespace Utility
             XslCompiledTransform transform = new XslCompiledTransform();
             using (xslt)
                 transform.Load(xslt, new XsltSettings(enableDocumentFunction, false), new XmlUrlResolver());
-            StringBuilder output = new StringBuilder();
+            // in un flusso di byte, così la dichiarazione xml riporta la codifica dell'xsl:output (non utf-16)
+            MemoryStream output = new MemoryStream();
             using (XmlWriter writer = XmlWriter.Create(output, transform.OutputSettings))
                 transform.Transform(input, writer);
+            output.Position = 0;
             XmlDocument result = new XmlDocument();
-            result.LoadXml(output.ToString());
+            result.Load(output);
             return result;
         }
     }
