@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Text;
+using Beans;
+using DAO;
+using Elvetia.Sylenor.Contract;
+using Mono.Data.Sqlite;
+using Xunit;
+
+namespace CregManagerApp.Tests
+{
+    public class ProfileTests
+    {
+        // chiave di un tag: i campi (larghi 10) uno dopo l'altro
+        static string Chiave(params string[] valori)
+        {
+            return string.Concat(Array.ConvertAll(valori, v => v.PadRight(10)));
+        }
+
+        [Fact]
+        public void TransCodSeeksByEachTag()
+        {
+            string[] campi = { "TIPO_COD", "CODICE_MW", "CODICE_ES", "BRANCA_MW", "BRANCA_ES" };
+            string[][] righe = { new[] { "ES", "0031", "031.401", "01", "02" }, new[] { "es", "e01", "e01", "01", "03" } };
+            string file = Path.Combine(Path.GetTempPath(), "transcod_" + Guid.NewGuid().ToString("N") + ".dbf");
+            using (var w = new BinaryWriter(File.Create(file)))
+            {
+                w.Write((byte)3); w.Write(new byte[3]); w.Write(righe.Length);
+                w.Write((short)(33 + 32 * campi.Length)); w.Write((short)(1 + 10 * campi.Length)); w.Write(new byte[20]);
+                foreach (string c in campi)
+                {
+                    w.Write(Encoding.ASCII.GetBytes(c.PadRight(11, '\0'))); w.Write((byte)'C'); w.Write(new byte[4]); w.Write((byte)10); w.Write(new byte[15]);
+                }
+                w.Write((byte)0x0D);
+                foreach (string[] r in righe)
+                {
+                    w.Write((byte)' ');
+                    foreach (string v in r) w.Write(Encoding.ASCII.GetBytes(v.PadRight(10)));
+                }
+                w.Write((byte)0x1A);
+            }
+            using (ITransCod tc = new DAO.Sylenor.Sylenor().GetTransCod(file))
+            {
+                Assert.True(tc.Seek(Chiave("ES", "0031", "01")));
+                Assert.Equal("031.401", tc.Get("CODICE_ES"));
+                tc.SetTagCodiceMw();
+                Assert.True(tc.Seek(Chiave("ES", "E01")));
+                Assert.Equal("e01", tc.Get("CODICE_ES"));
+                tc.SetTagCodiceEs();
+                Assert.True(tc.Seek(Chiave("ES", "031.401")));
+                Assert.Equal("0031", tc.Get("CODICE_MW"));
+                tc.SetTagCodiceBrancaEs();
+                Assert.True(tc.Seek(Chiave("ES", "E01", "03")));
+                Assert.Equal("01", tc.Get("BRANCA_MW"));
+                tc.SetTagCodiceBrancaMW();
+                Assert.False(tc.Seek(Chiave("ES", "0031", "02")));
+                Assert.Equal("", tc.Get("CODICE_ES"));
+            }
+        }
+
+        [Fact]
+        public void GatesRefuseWithoutLicence()
+        {
+            var sylenor = new DAO.Sylenor.Sylenor();
+            var acn = new ACNUser(new User { CodiceFiscale = "RSSMRA70A01H501U", CodiceRegione = "050", Tipo = TipoUtente.Titolare });
+            using (var login = new LoginManager(sylenor))
+            {
+                acn.HaLicenza = login.ControlloLicenza(acn.CodiceFiscale, LoginManager.LICENSE_NAME);
+                acn.HaLicenza_solo_inps = login.ControlloLicenza(acn.CodiceFiscale, LoginManager.LICENSE_NAME_ONLY_INPS);
+            }
+            Globals.User = acn;
+            var paziente = new Paziente { CFTitolare = acn.CodiceFiscale };
+            using (var pm = new ProfileManager(sylenor))
+            {
+                Assert.False(pm.IsCertMalAvailable);
+                Assert.False(pm.IsSendToMefAvailable);
+                Assert.False(pm.IsFlussi59BisAvailable);
+                Assert.False(pm.IsEsentiRedditoEnabled);
+                Assert.False(pm.CanMakeIllnessCertificate(paziente));
+            }
+            using (var pm = new ProfileManager(sylenor, true))
+            {
+                Assert.True(pm.IsCertMalAvailable);
+                Assert.True(pm.CanMakeIllnessCertificate(paziente));
+            }
+        }
+
+        [Fact]
+        public void MilleCabVersionAndExemptionFromHostDb()
+        {
+            string db = Path.Combine(Path.GetTempPath(), "sylenor_" + Guid.NewGuid().ToString("N") + ".db3");
+            using (var cn = new SqliteConnection("Data Source=" + db))
+            {
+                cn.Open();
+                using (var cmd = cn.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE versione_host (versione TEXT); INSERT INTO versione_host VALUES ('700');"
+                        + "CREATE TABLE tabella_conversione_esenzioni (codice_mw TEXT, codice_libretto TEXT, codice_reg TEXT, codice_regione TEXT);"
+                        + "INSERT INTO tabella_conversione_esenzioni VALUES ('0031', '031.401', '031.401.9', '030');";
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            string prima = Environment.GetEnvironmentVariable("SYLENOR_DB");
+            Environment.SetEnvironmentVariable("SYLENOR_DB", db);
+            try
+            {
+                Assert.Equal("700", ProfileManager.GetMilleCabVersion());
+                Assert.Equal("031.401.9", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "030", null));
+                Assert.Equal("", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "020", null));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SYLENOR_DB", prima);
+            }
+        }
+    }
+}
