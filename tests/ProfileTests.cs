@@ -4,7 +4,6 @@ using System.Text;
 using Beans;
 using DAO;
 using Elvetia.Sylenor.Contract;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace CregManagerApp.Tests
@@ -88,30 +87,10 @@ namespace CregManagerApp.Tests
         [Fact]
         public void MilleCabVersionAndExemptionFromHostDb()
         {
-            string db = Path.Combine(Path.GetTempPath(), "sylenor_" + Guid.NewGuid().ToString("N") + ".db3");
-            using (var cn = new SqliteConnection("Data Source=" + db))
-            {
-                cn.Open();
-                using (var cmd = cn.CreateCommand())
-                {
-                    cmd.CommandText = "CREATE TABLE versione_host (versione TEXT); INSERT INTO versione_host VALUES ('700');"
-                        + "CREATE TABLE tabella_conversione_esenzioni (codice_mw TEXT, codice_libretto TEXT, codice_reg TEXT, codice_regione TEXT);"
-                        + "INSERT INTO tabella_conversione_esenzioni VALUES ('0031', '031.401', '031.401.9', '030');";
-                    cmd.ExecuteNonQuery();
-                }
-            }
-            string prima = Environment.GetEnvironmentVariable("SYLENOR_DB");
-            Environment.SetEnvironmentVariable("SYLENOR_DB", db);
-            try
-            {
-                Assert.Equal("700", ProfileManager.GetMilleCabVersion());
-                Assert.Equal("031.401.9", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "030", null));
-                Assert.Equal("", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "020", null));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("SYLENOR_DB", prima);
-            }
+            HostDb.HostDatabase.Open().Dispose();
+            Assert.Equal("700", ProfileManager.GetMilleCabVersion());
+            Assert.Equal("031.401.9", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "030", null));
+            Assert.Equal("", DAO.Sylenor.Sylenor.codice_esenzione_sylenor_to_regionale("0031", "020", null));
         }
     }
 }
