@@ -112,11 +112,11 @@ namespace DAO.MillePat
             mwIdApplicazione = idApplicazione;
             mwSwChiamante = swChiamante;
 
-            ole_millepatType = System.Type.GetTypeFromProgID("Sylenor.Server");
+            ole_millepat = Microsoft.VisualBasic.Interaction.CreateObject("Sylenor.Server");
             
             try
             {
-                ole_millepat = Activator.CreateInstance(ole_millepatType);
+                ole_millepatType = ole_millepat.GetType();
 
                 log("'ole_millepat instance: " + ole_millepat.ToString() + "\n");
                 ole_millepatType.InvokeMember("new", System.Reflection.BindingFlags.InvokeMethod,
@@ -229,7 +229,7 @@ namespace DAO.MillePat
                 return;
             try
             {
-                while (Marshal.ReleaseComObject(Reference) > 0) ;
+                while (Marshal.IsComObject(Reference) && Marshal.ReleaseComObject(Reference) > 0) ;
             }
             catch
             {

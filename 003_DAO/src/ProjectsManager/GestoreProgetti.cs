@@ -13,8 +13,8 @@ namespace DAO.ProjectsManager
 
         public GestoreProgetti()
         {
-            ole_gestoreprogettiType = Type.GetTypeFromProgID("GestoreProgetti.clsGestoreProgetti");
-            ole_gestoreprogetti = Activator.CreateInstance(ole_gestoreprogettiType);
+            ole_gestoreprogetti = Microsoft.VisualBasic.Interaction.CreateObject("GestoreProgetti.clsGestoreProgetti");
+            ole_gestoreprogettiType = ole_gestoreprogetti.GetType();
         }
 
         public List<string> GetListaProgetti(string nomeprogetto, string codicefiscale)
@@ -56,7 +56,7 @@ namespace DAO.ProjectsManager
 
         public void Dispose()
         {
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(ole_gestoreprogetti); 
+            if (Marshal.IsComObject(ole_gestoreprogetti)) Marshal.ReleaseComObject(ole_gestoreprogetti);
             ole_gestoreprogetti = null; 
         }
     }
