@@ -137,18 +137,16 @@ namespace SylenorServer
                 return Righe(cmd).Select(r => r["name"]).ToList();
         }
 
-        private static string Dump(List<Dictionary<string, string>> righe)
-        {
-            var sb = new StringBuilder();
-            foreach (var r in righe)
-                sb.Append(string.Join("\t", r.Values.Select(v => "\"" + v + "\""))).Append("\r\n");
-            return sb.ToString();
-        }
-
+        /// <summary>Rows as the host dumps them: fields in quotes, TAB-separated, each row ended by CRLF.</summary>
         private string Dump(string sql)
         {
+            var sb = new StringBuilder();
             using (var cmd = Cmd(sql))
-                return Dump(Righe(cmd));
+            using (var r = cmd.ExecuteReader())
+                while (r.Read())
+                    sb.Append(string.Join("\t", Enumerable.Range(0, r.FieldCount).Select(i => "\"" +
+                        (r.IsDBNull(i) ? "" : Convert.ToString(r.GetValue(i), CultureInfo.InvariantCulture)) + "\""))).Append("\r\n");
+            return sb.ToString();
         }
         #endregion
 
