@@ -8,8 +8,21 @@ using Xunit;
 
 namespace CregManagerApp.Tests
 {
-    public class ProfileTests
+    [Collection("SYLENOR_DB")]
+    public class ProfileTests : IDisposable
     {
+        private readonly string db = Path.Combine(Path.GetTempPath(), "sylenor_" + Guid.NewGuid().ToString("N") + ".db3");
+
+        public ProfileTests()
+        {
+            Environment.SetEnvironmentVariable("SYLENOR_DB", db);
+        }
+
+        public void Dispose()
+        {
+            File.Delete(db);
+        }
+
         // chiave di un tag: i campi (larghi 10) uno dopo l'altro
         static string Chiave(params string[] valori)
         {
@@ -55,33 +68,37 @@ namespace CregManagerApp.Tests
                 Assert.False(tc.Seek(Chiave("ES", "0031", "02")));
                 Assert.Equal("", tc.Get("CODICE_ES"));
             }
+            File.Delete(file);
         }
 
         [Fact]
         public void GatesRefuseWithoutLicence()
         {
             var sylenor = new DAO.Sylenor.Sylenor();
-            var acn = new ACNUser(new User { CodiceFiscale = "RSSMRA70A01H501U", CodiceRegione = "050", Tipo = TipoUtente.Titolare });
+            string messaggio = "";
             using (var login = new LoginManager(sylenor))
-            {
-                acn.HaLicenza = login.ControlloLicenza(acn.CodiceFiscale, LoginManager.LICENSE_NAME);
-                acn.HaLicenza_solo_inps = login.ControlloLicenza(acn.CodiceFiscale, LoginManager.LICENSE_NAME_ONLY_INPS);
-            }
-            Globals.User = acn;
-            var paziente = new Paziente { CFTitolare = acn.CodiceFiscale };
+                Assert.True(login.bAccept("medico", "medico", ref messaggio, null));
+            Assert.False(Globals.User.HaLicenza || Globals.User.HaLicenza_solo_inps || Globals.User.HaLicenza_solo_mef);
+            var paziente = new Paziente { CFTitolare = Globals.User.CodiceFiscale };
             using (var pm = new ProfileManager(sylenor))
             {
                 Assert.False(pm.IsCertMalAvailable);
                 Assert.False(pm.IsSendToMefAvailable);
-                Assert.False(pm.IsFlussi59BisAvailable);
+                Assert.False(pm.IsSendToMefEnabled);
                 Assert.False(pm.IsEsentiRedditoEnabled);
                 Assert.False(pm.CanMakeIllnessCertificate(paziente));
+                pm.IncrementIllnessCertificate();
+                Assert.Equal("1", sylenor.GetOpzione(TipoOpzione.Utente, "progressivo_invio_cert_malattia"));
             }
             using (var pm = new ProfileManager(sylenor, true))
             {
                 Assert.True(pm.IsCertMalAvailable);
+                Assert.True(pm.IsSendToMefAvailable);
+                Assert.True(pm.IsSendToMefEnabled);
+                Assert.False(pm.IsScanMefEnabled);
                 Assert.True(pm.CanMakeIllnessCertificate(paziente));
             }
+            sylenor.Disconnetti();
         }
 
         [Fact]
