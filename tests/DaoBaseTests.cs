@@ -121,110 +121,6 @@ namespace CregManagerApp.Tests
             server.Stop();
         }
 
-        const string CF_MEDICO = "RSSMRA70A01H501U", NRE = "030A012345678901";
-        const string RICETTA = "<Publ_Impegnativa><Intestazione><data_generazione>20240105</data_generazione><id_utente_mw>0000001</id_utente_mw></Intestazione>"
-            + "<Elenco_pazienti><PAZIENTE><id_paziente_mw>PAZ0000000000000000001</id_paziente_mw><codice_fiscale>VRDLGU60B02F205Z</codice_fiscale><cognome>VERDI</cognome><nome>LUIGI</nome><sesso>M</sesso><data_nascita>19600202</data_nascita></PAZIENTE></Elenco_pazienti>"
-            + "<Elenco_impegnative><IMPEGNATIVA id_aggiuntivo=''><id_impegnativa_mw>12</id_impegnativa_mw><id_medico_titolare_mw>0000001</id_medico_titolare_mw><id_medico_firmatario_impegnativa_mw>0000001</id_medico_firmatario_impegnativa_mw>"
-            + "<data_impegnativa>20240105</data_impegnativa><quesito_diagnostico>ipertensione</quesito_diagnostico><codice_esenzione>031</codice_esenzione><priorita>B</priorita><nre/><iup/></IMPEGNATIVA></Elenco_impegnative>"
-            + "<Elenco_prescrizioni_accertamenti>{0}</Elenco_prescrizioni_accertamenti></Publ_Impegnativa>";
-
-        static Dictionary<string, QueueParameter> Parametri(string ricetta)
-        {
-            var parametri = new Dictionary<string, QueueParameter>();
-            string[] valori = { "Servizio", "SATPE", "Nre", NRE, "Progetto", "DOGE", "InviaRicetteATestoLibero", "false",
-                "PublImpegnativa", Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(ricetta)) };
-            for (int i = 0; i < valori.Length; i += 2)
-                parametri[valori[i]] = new QueueParameter { Nome = valori[i], Valore = valori[i + 1] };
-            return parametri;
-        }
-
-        static XmlNamespaceManager Ns(XmlDocument xd)
-        {
-            var nsm = new XmlNamespaceManager(xd.NameTable);
-            nsm.AddNamespace("h", "urn:hl7-org:v3");
-            nsm.AddNamespace("rim", "urn:oasis:names:tc:ebxml-regrep:xsd:rim:3.0");
-            return nsm;
-        }
-
-        [Fact]
-        public void CdaVenetoEMetadatiIheDellaPrescrizione()
-        {
-            var sylenor = FintoSylenor.Crea();
-            Registro.setResourceForNation("mw_gate", "DOGE_xsl_path_pe", "XSL/Cda_PE.xsl");
-            string cda = DaoTools.GetCdaVeneto(Parametri(string.Format(RICETTA, "<PRESCRIZIONE_ACCERTAMENTO><codice_accertamento>89.52</codice_accertamento><descrizione>ELETTROCARDIOGRAMMA</descrizione><quantita>1</quantita></PRESCRIZIONE_ACCERTAMENTO>")), "DOGE", sylenor);
-
-            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", cda);
-            XmlDocument xd = new XmlDocument(); xd.LoadXml(cda);
-            var nsm = Ns(xd);
-            Assert.Equal(CF_MEDICO + NRE, xd.SelectSingleNode("/h:ClinicalDocument/h:id/@extension", nsm).Value);
-            Assert.Equal("57832-8", xd.SelectSingleNode("/h:ClinicalDocument/h:code/@code", nsm).Value);
-            Assert.Equal(CF_MEDICO, xd.SelectSingleNode("//h:assignedAuthor/h:id/@extension", nsm).Value);
-            Assert.Equal("89.52", xd.SelectSingleNode("//h:entry/h:observation/h:code/@code", nsm).Value);
-            Assert.Contains("href=\"xsl/cda_pe.xsl\"", xd.SelectSingleNode("/processing-instruction('xml-stylesheet')").Value);
-            Assert.Throws<CDACommonDataException>(() => DaoTools.GetCdaVeneto(Parametri(string.Format(RICETTA, "")), "DOGE", sylenor));
-
-            string[,] progetti = { { "DOGE", "doge_tc003", "Prescrizione Specialistica" }, { "CALEIDO", "57832-8", "Prescrizione specialistica" } };
-            for (int i = 0; i < 2; i++)
-            {
-                XmlDocument metadati = new XmlDocument();
-                metadati.LoadXml(DaoTools.GetMetadatiIHE("PAZ0000000000000000001", new Beans.IdMwUser("0000001"), progetti[i, 0], "SATPE", cda, DaoTools.DocumentTypes.CDA, sylenor));
-                nsm = Ns(metadati);
-                XmlNode tipo = metadati.SelectSingleNode("//rim:ExtrinsicObject/rim:Classification[@classificationScheme='urn:uuid:f0306f51-975f-434e-a61c-c59651d33983']", nsm);
-                Assert.Equal(progetti[i, 1], tipo.Attributes["nodeRepresentation"].Value);
-                Assert.Equal(progetti[i, 2], tipo.SelectSingleNode("rim:Name/rim:LocalizedString/@value", nsm).Value);
-                Assert.Equal(metadati.SelectSingleNode("//rim:ExtrinsicObject/@id", nsm).Value, metadati.SelectSingleNode("//rim:Association/@targetObject", nsm).Value);
-                Assert.EndsWith("^" + CF_MEDICO + NRE, metadati.SelectSingleNode("//rim:ExtrinsicObject/rim:ExternalIdentifier[rim:Name/rim:LocalizedString/@value='XDSDocumentEntry.uniqueId']/@value", nsm).Value);
-                Assert.StartsWith("2.16.840.1.113883.2.9.30.4.21.301.2.123456.", metadati.SelectSingleNode("//rim:RegistryPackage/rim:ExternalIdentifier[rim:Name/rim:LocalizedString/@value='XDSSubmissionSet.uniqueId']/@value", nsm).Value);
-                Assert.StartsWith("VRDLGU60B02F205Z^^^", metadati.SelectSingleNode("//rim:Slot[@name='sourcePatientId']/rim:ValueList/rim:Value", nsm).InnerText);
-            }
-            Assert.ThrowsAny<Exception>(() => DaoTools.GetMetadatiIHE("PAZ0000000000000000001", new Beans.IdMwUser("0000001"), "LAZIO", "SATPE", cda, DaoTools.DocumentTypes.CDA, sylenor));
-        }
-
-        [Fact]
-        public void CredenzialiSalvateERilette()
-        {
-            var sylenor = FintoSylenor.Crea();
-            Beans.User medico = sylenor.GetProfessionista(new Beans.IdMwUser("0000001"));
-            DaoTools.SetCredenziali("VENETO", CF_MEDICO, new Beans.Credenziali { Username = "rossi", Password = "segreta", Pincode = "1234" }, sylenor);
-
-            Beans.Credenziali lette = DaoTools.GetCredenziali("VENETO", CF_MEDICO, true, sylenor);
-            Assert.Equal(new[] { "rossi", "segreta", "1234" }, new[] { lette.Username, lette.Password, lette.Pincode });
-            Assert.False(DaoTools.IsCredenzialiComplete(DaoTools.GetCredenziali("VENETO", "BNCLGU80A01L219X", false, sylenor), false));
-            Assert.Same(medico, DaoTools.GetIntestatarioCorrente(DaoTools.IntestatarioTypes.INTESTATARIO_CREDENZIALI_EFFETTIVO, medico, null, "VENETO", sylenor, true));
-        }
-
-        /// <summary>
-        /// ISylenor per i test: il medico del seed del programma ospite e le sue opzioni in memoria.
-        /// </summary>
-        class FintoSylenor : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            readonly Dictionary<string, string> opzioni = new Dictionary<string, string>();
-            readonly Beans.User medico = new Beans.User { Username = "medico", IdMw = new Beans.IdMwUser("0000001"), CodiceFiscale = CF_MEDICO, Cognome = "ROSSI", Nome = "MARIO",
-                CodiceRegionale = "123456", CodiceAsl = "301", CodiceRegione = "030", CodiceStrutturaSanitaria = "", Tipo = Beans.TipoUtente.Titolare };
-
-            FintoSylenor() : base(typeof(Elvetia.Sylenor.Contract.ISylenor)) { }
-
-            public static Elvetia.Sylenor.Contract.ISylenor Crea() { return (Elvetia.Sylenor.Contract.ISylenor)new FintoSylenor().GetTransparentProxy(); }
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                object risultato = null;
-                string valore;
-                switch (call.MethodName)
-                {
-                    case "get_User": case "GetProfessionista": risultato = medico; break;
-                    case "GetOpzione": risultato = opzioni.TryGetValue((string)call.Args[1], out valore) ? valore : ""; break;
-                    case "SetOpzione": opzioni[(string)call.Args[1]] = (string)call.Args[2]; break;
-                    case "GetOpzionePerAssociante": risultato = "true"; break;
-                    case "GetPaziente": break;
-                    case "GeneraXmlAnagraficaString": risultato = "<Publ_Paziente>" + string.Format(RICETTA, "").Split(new[] { "<Elenco_impegnative>" }, StringSplitOptions.None)[0].Split(new[] { "</Intestazione>" }, StringSplitOptions.None)[1] + "</Publ_Paziente>"; break;
-                    default: throw new NotImplementedException(call.MethodName);
-                }
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(risultato, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         /// <summary>Risponde al dialogo SMTP di un solo client e restituisce comandi e dati ricevuti.</summary>
         static string RiceviMail(TcpListener server)
         {
@@ -248,6 +144,96 @@ namespace CregManagerApp.Tests
                 }
             }
             return ricevuto.ToString();
+        }
+    }
+
+    /// <summary>I lavori di DaoTools su DAO.Sylenor collegato al programma ospite sostituto, ognuno su un suo nuovo DB.</summary>
+    [Collection("SYLENOR_DB")]
+    public class DaoBaseHostTests : IDisposable
+    {
+        const string CF_MEDICO = "RSSMRA70A01H501U", NRE = "030A012345678901", BIANCHI = "30303030303030303030303030303030303030303031";
+        readonly DAO.Sylenor.Sylenor sylenor = new DAO.Sylenor.Sylenor();
+        readonly string db = Path.Combine(Path.GetTempPath(), "sylenor_" + Guid.NewGuid().ToString("N") + ".db3");
+
+        public DaoBaseHostTests()
+        {
+            Environment.SetEnvironmentVariable("SYLENOR_DB", db);
+            sylenor.Connetti("test", "1", "medico", "medico");
+            Elvetia.Sylenor.Contract.Globals.Sylenor = sylenor;
+        }
+
+        public void Dispose()
+        {
+            sylenor.Disconnetti();
+            File.Delete(db);
+        }
+
+        static Dictionary<string, QueueParameter> Parametri(string impegnativa, string publ)
+        {
+            var parametri = new Dictionary<string, QueueParameter>();
+            string[] valori = { "Servizio", "SATPE", "Nre", NRE, "Progetto", "DOGE", "InviaRicetteATestoLibero", "false", "IdAssistitoMw", BIANCHI,
+                "IdImpegnativaMw", impegnativa, "PublImpegnativa", Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(publ)) };
+            for (int i = 0; i < valori.Length; i += 2)
+                parametri[valori[i]] = new QueueParameter { Nome = valori[i], Valore = valori[i + 1] };
+            return parametri;
+        }
+
+        static XmlNamespaceManager Ns(XmlDocument xd)
+        {
+            var nsm = new XmlNamespaceManager(xd.NameTable);
+            nsm.AddNamespace("h", "urn:hl7-org:v3");
+            nsm.AddNamespace("rim", "urn:oasis:names:tc:ebxml-regrep:xsd:rim:3.0");
+            return nsm;
+        }
+
+        [Fact]
+        public void CdaVenetoEMetadatiIheDellaPrescrizione()
+        {
+            sylenor.SelectSingle(BIANCHI);
+            string impegnativa = sylenor.GetIdImpegnativaFromIdAccertamento(Utility.GenericUtils.esa2string(sylenor.AggiungiAccertamento("B123", "01")));
+            ManagerProxy.getInstance().PropertiesManager.setResourceForNation("mw_gate", "DOGE_xsl_path_pe", "XSL/Cda_PE.xsl");
+            string cda = DaoTools.GetCdaVeneto(Parametri(impegnativa, ""), "DOGE", sylenor);
+
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", cda);
+            XmlDocument xd = new XmlDocument(); xd.LoadXml(cda);
+            var nsm = Ns(xd);
+            Assert.Equal(CF_MEDICO + NRE, xd.SelectSingleNode("/h:ClinicalDocument/h:id/@extension", nsm).Value);
+            Assert.Equal("57832-8", xd.SelectSingleNode("/h:ClinicalDocument/h:code/@code", nsm).Value);
+            Assert.Equal("BNCLCU60E10H501X", xd.SelectSingleNode("//h:patientRole/h:id/@extension", nsm).Value);
+            Assert.Equal(CF_MEDICO, xd.SelectSingleNode("//h:assignedAuthor/h:id/@extension", nsm).Value);
+            Assert.Equal("B123", xd.SelectSingleNode("//h:entry/h:observation/h:code/@code", nsm).Value);
+            Assert.Contains("href=\"xsl/cda_pe.xsl\"", xd.SelectSingleNode("/processing-instruction('xml-stylesheet')").Value);
+            var senzaAccertamenti = System.Xml.Linq.XElement.Parse(sylenor.GeneraPublImpegnativaString(BIANCHI, impegnativa));
+            senzaAccertamenti.Element("Elenco_prescrizioni_accertamenti").RemoveNodes();
+            Assert.Throws<CDACommonDataException>(() => DaoTools.GetCdaVeneto(Parametri(impegnativa, senzaAccertamenti.ToString()), "DOGE", sylenor));
+
+            string[,] progetti = { { "DOGE", "doge_tc003", "Prescrizione Specialistica" }, { "CALEIDO", "57832-8", "Prescrizione specialistica" } };
+            for (int i = 0; i < 2; i++)
+            {
+                XmlDocument metadati = new XmlDocument();
+                metadati.LoadXml(DaoTools.GetMetadatiIHE(BIANCHI, sylenor.User.IdMw, progetti[i, 0], "SATPE", cda, DaoTools.DocumentTypes.CDA, sylenor));
+                nsm = Ns(metadati);
+                XmlNode tipo = metadati.SelectSingleNode("//rim:ExtrinsicObject/rim:Classification[@classificationScheme='urn:uuid:f0306f51-975f-434e-a61c-c59651d33983']", nsm);
+                Assert.Equal(progetti[i, 1], tipo.Attributes["nodeRepresentation"].Value);
+                Assert.Equal(progetti[i, 2], tipo.SelectSingleNode("rim:Name/rim:LocalizedString/@value", nsm).Value);
+                Assert.Equal(metadati.SelectSingleNode("//rim:ExtrinsicObject/@id", nsm).Value, metadati.SelectSingleNode("//rim:Association/@targetObject", nsm).Value);
+                Assert.EndsWith("^" + CF_MEDICO + NRE, metadati.SelectSingleNode("//rim:ExtrinsicObject/rim:ExternalIdentifier[rim:Name/rim:LocalizedString/@value='XDSDocumentEntry.uniqueId']/@value", nsm).Value);
+                Assert.StartsWith("2.16.840.1.113883.2.9.30.4.21.301.2.123456.", metadati.SelectSingleNode("//rim:RegistryPackage/rim:ExternalIdentifier[rim:Name/rim:LocalizedString/@value='XDSSubmissionSet.uniqueId']/@value", nsm).Value);
+                Assert.StartsWith("BNCLCU60E10H501X^^^", metadati.SelectSingleNode("//rim:Slot[@name='sourcePatientId']/rim:ValueList/rim:Value", nsm).InnerText);
+            }
+            Assert.ThrowsAny<Exception>(() => DaoTools.GetMetadatiIHE(BIANCHI, sylenor.User.IdMw, "LAZIO", "SATPE", cda, DaoTools.DocumentTypes.CDA, sylenor));
+        }
+
+        [Fact]
+        public void CredenzialiSalvateERilette()
+        {
+            Beans.User medico = sylenor.GetProfessionista(sylenor.User.IdMw);
+            DaoTools.SetCredenziali("VENETO", CF_MEDICO, new Beans.Credenziali { Username = "rossi", Password = "segreta", Pincode = "1234" }, sylenor);
+
+            Beans.Credenziali lette = DaoTools.GetCredenziali("VENETO", CF_MEDICO, true, sylenor);
+            Assert.Equal(new[] { "rossi", "segreta", "1234" }, new[] { lette.Username, lette.Password, lette.Pincode });
+            Assert.False(DaoTools.IsCredenzialiComplete(DaoTools.GetCredenziali("VENETO", "BNCLGU80A01L219X", false, sylenor), false));
+            Assert.Same(medico, DaoTools.GetIntestatarioCorrente(DaoTools.IntestatarioTypes.INTESTATARIO_CREDENZIALI_EFFETTIVO, medico, null, "VENETO", sylenor, true));
         }
     }
 }
