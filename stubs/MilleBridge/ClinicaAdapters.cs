@@ -146,11 +146,11 @@ namespace MilleBridge.Adapter
     {
         public EsenzioniPrescrAdapter(DBConnectionParams backEnd) : base(backEnd) { }
 
-        /// <summary>Esenzioni del paziente; nonScadute: scadenza assente o non passata e non disattivate (sigla_si 'b').</summary>
+        /// <summary>Esenzioni del paziente (anche le disattivate, sigla_si 'b'); nonScadute: scadenza assente o non passata.</summary>
         public List<Esenzione> GetEsenzioniByPatient(string idPaziente, string idMedico, bool nonScadute, bool soloScadute)
         {
             string sql = "SELECT rowid, * FROM cart_paz_ese WHERE codice = @p0"
-                + (nonScadute ? " AND (dscdese IS NULL OR dscdese = '' OR dscdese >= date('now')) AND ifnull(sigla_si, '') <> 'b'" : "")
+                + (nonScadute ? " AND (dscdese IS NULL OR dscdese = '' OR dscdese >= date('now'))" : "")
                 + (soloScadute ? " AND dscdese <> '' AND dscdese < date('now')" : "");
             return Leggi(sql + " ORDER BY rowid", idPaziente).ConvertAll(r => new Esenzione
             {

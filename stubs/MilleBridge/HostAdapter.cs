@@ -25,7 +25,7 @@ namespace MilleBridge.Adapter
             return conn;
         }
 
-        /// <summary>Righe del risultato (colonna → testo, null se NULL); i valori sono i parametri @p0, @p1, …</summary>
+        /// <summary>Righe del risultato (colonna → testo, null se NULL; rowid come id di 7 cifre, come i record dell'host); i valori sono i parametri @p0, @p1, …</summary>
         internal static List<Dictionary<string, string>> Leggi(DBConnectionParams backEnd, string sql, params object[] valori)
         {
             List<Dictionary<string, string>> righe = new List<Dictionary<string, string>>();
@@ -37,7 +37,8 @@ namespace MilleBridge.Adapter
                 {
                     Dictionary<string, string> riga = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                     for (int i = 0; i < r.FieldCount; i++)
-                        riga[r.GetName(i)] = r.IsDBNull(i) ? null : Convert.ToString(r.GetValue(i), CultureInfo.InvariantCulture);
+                        riga[r.GetName(i)] = r.IsDBNull(i) ? null : r.GetName(i) == "rowid" ? Convert.ToInt64(r.GetValue(i)).ToString("0000000")
+                            : Convert.ToString(r.GetValue(i), CultureInfo.InvariantCulture);
                     righe.Add(riga);
                 }
             }

@@ -41,6 +41,11 @@ namespace SylenorServer
 
         private const string Id = "printf('%07d', t.rowid)";
 
+        private static readonly Dataset Esenzioni = D("cart_paz_ese", "dese",
+                "id_esenzione_mw=" + Id + ";id_paziente_mw=t.codice;data_rilascio=t.dese;data_scadenza=t.dscdese;codice_mw_esenzione=t.cod_ese;" +
+                "numero_esenzione=t.numese;nome_esenzione=t.motese;codice_mw_tipo_esenzione=t.sigla_si;codice_icd9_cm=t.cp_code;codice_regionale_esenzione=t.cod_reg",
+                "filtro_esenzioni_non_scadute=coalesce(t.dscdese, '') = '' OR t.dscdese >= today();filtro_esenzione=t.cod_ese = @v");
+
         public static readonly Dictionary<string, Dataset> Tutti = new Dictionary<string, Dataset>(StringComparer.OrdinalIgnoreCase)
         {
             ["paziente"] = D("pazienti", null,
@@ -78,10 +83,8 @@ namespace SylenorServer
             ["annotazione_problema"] = D("annotazione_problema", "data_registrazione", "", "pb_code=t.id_problema_mw = @v"),
             ["intolleranza_da_farmaco"] = D("intolleranza_da_farmaco", "data_registrazione",
                 "id_intolleranza_mw=" + Id, "filtro_solo_evidenze=t.profondita = 'I'"),
-            ["Elenco_esenzioni"] = D("cart_paz_ese", "dese",
-                "id_esenzione_mw=" + Id + ";id_paziente_mw=t.codice;data_rilascio=t.dese;data_scadenza=t.dscdese;codice_mw_esenzione=t.cod_ese;" +
-                "numero_esenzione=t.numese;nome_esenzione=t.motese;codice_mw_tipo_esenzione=t.sigla_si;codice_icd9_cm=t.cp_code;codice_regionale_esenzione=t.cod_reg",
-                "filtro_esenzioni_non_scadute=coalesce(t.dscdese, '') = '' OR t.dscdese >= today();filtro_esenzione=t.cod_ese = @v"),
+            ["Elenco_esenzioni"] = Esenzioni,
+            ["esenzione"] = Esenzioni,
             ["impegnativa"] = D("cart_impegnative", "data_open",
                 "id_impegnativa_mw=" + Id + ";id_paziente_mw=t.codice;data_prescrizione=t.data_open;id_medico_firmatario_impegnativa_mw=t.firmatario",
                 "filtro_id_impegnativa=t.rowid = @v;filtro_commento_impegnativa_non_nullo=coalesce(t.commento, '') <> '';concesso_ssn=t.concesso_ssn = @v"),

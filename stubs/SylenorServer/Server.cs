@@ -236,7 +236,7 @@ namespace SylenorServer
                 Exec("INSERT INTO registri (codice, registro, userid, data_upd) SELECT @0, @1, @2, now() " +
                     "WHERE NOT EXISTS (SELECT 1 FROM registri WHERE codice = @0 AND registro = @1)", codice, valore, utente);
             else if (comando == "togli_da_registro_autorizzazione")
-                Exec("DELETE FROM registri WHERE codice = @0 AND registro = @1", codice, valore);
+                Exec("DELETE FROM registri WHERE codice = @0 AND (registro = @1 OR @1 = '')", codice, valore ?? "");
             else
                 return "ERRORE: comando sconosciuto " + comando;
             return "";

@@ -91,8 +91,8 @@ namespace DAO.Sylenor
         /// </summary>
         public void AzzeraRegistroAutorizzazioni()
         {
-            foreach (Paziente paziente in GetListaPazientiPropri("", "", int.MaxValue, user.IdMw))
-                RimuoviDaRegistro(true, paziente.IdMw, string.Empty);
+            foreach (string codice in ElencoCodiciPazienti().Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                RimuoviDaRegistro(true, new IdMwPatient(codice), string.Empty);
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace DAO.Sylenor
             foreach (Problema problema in GetListaProblemiAperti(idPaziente))
                 info.AppendLine("Problema: " + problema.Descrizione);
             foreach (Allergia allergia in GetListaAllergie(idPaziente, false))
-                info.AppendLine("Allergia: " + allergia.Descrizione);
+                info.AppendLine("Allergia: " + (string.IsNullOrEmpty(allergia.Nome) ? allergia.Descrizione : allergia.Nome));
             foreach (Terapia terapia in GetTerapiePaziente(idPaziente, true))
                 info.AppendLine("Terapia: " + terapia.Nome);
             return info.ToString();
