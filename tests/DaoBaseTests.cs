@@ -222,6 +222,7 @@ namespace CregManagerApp.Tests
                 Assert.StartsWith("BNCLCU60E10H501X^^^", metadati.SelectSingleNode("//rim:Slot[@name='sourcePatientId']/rim:ValueList/rim:Value", nsm).InnerText);
             }
             Assert.ThrowsAny<Exception>(() => DaoTools.GetMetadatiIHE(BIANCHI, sylenor.User.IdMw, "LAZIO", "SATPE", cda, DaoTools.DocumentTypes.CDA, sylenor));
+            Assert.Equal("7.0.700.0 RC700", DaoTools.GetVersionMw() + " " + DaoTools.GetVersionRC());
         }
 
         [Fact]

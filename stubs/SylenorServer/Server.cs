@@ -11,6 +11,8 @@ using System.Text;
 using System.Xml.Linq;
 using Mono.Data.Sqlite;
 
+[assembly: System.Reflection.AssemblyFileVersion("7.0.700.0")]
+
 namespace SylenorServer
 {
     [ComVisible(true)]
