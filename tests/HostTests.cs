@@ -181,6 +181,7 @@ namespace CregManagerApp.Tests
             Connetti(backEnd); // in back-end mode SelectSingle does not move the host's cursor, which AggiungiAccertamento needs
             sylenor.InserisciIupNre(Bianchi, impegnativa, "IUP1", "NRE1");
             Assert.Equal("IUP1", sylenor.GetImpegnative(Bianchi, impegnativa).Single().BAR1BAR2);
+            Assert.Contains(sylenor.GetImpegnativeByPrescriptorId(DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), false), i => i.BAR1BAR2 == "IUP1");
             sylenor.SetExtendedImpegnativa(Bianchi, impegnativa, "PROTOCOLLO", "P1");
             Assert.Equal("P1", sylenor.GetExtendedImpegnativa(Bianchi, impegnativa, "PROTOCOLLO"));
             sylenor.SalvaCommentoImpegnativa(Bianchi, impegnativa, "#@SCAN1#@");
@@ -199,6 +200,7 @@ namespace CregManagerApp.Tests
             string esame = sylenor.AggiungiAccertamento("C456", "01");
             sylenor.AggiornaAccertamentoValore(Bianchi, esame, "REFERTO", "S");
             Assert.Equal("REFERTO", sylenor.GetAccMemFromAccertamento(Bianchi.IdStr, GenericUtils.esa2string(esame)));
+            Assert.Equal("BIANCHI", sylenor.GetListaPazientiConAccertamento("0000001", "C456", null).Single().Cognome);
             sylenor.AggiungiPressione(Bianchi, new MisurePressione { DataEsecuzione = DateTime.Today, Minima = "85", Massima = "140" });
             Assert.Contains(sylenor.GetListaRilevamentiPressione(Bianchi), p => p.Massima == "140" && p.DataEsecuzione == DateTime.Today);
             string farmaco = sylenor.AggiungiFarmaco(Bianchi, new Terapia { CodiceMinsan = "012745093", Quantita = 2, DataPrecrizione = DateTime.Today }, null);
