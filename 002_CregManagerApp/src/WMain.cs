@@ -171,9 +171,9 @@ namespace CregManagerApp
             #region [getPropertieValue]
             var cartella_pacs = Properties.Settings.Default.CM_Folder;
             var cartella = Path.Combine(cartella_pacs, "cmToMMG");
-            // Windows paths ignore case, so this is the same folder as the Storico path loadCreg
-            // moves processed files into.
-            var cartella_storico = Path.Combine(cartella, "storico");
+            // Same name and case as the Storico path loadCreg moves processed files into (Linux
+            // paths are case-sensitive).
+            var cartella_storico = Path.Combine(cartella, "Storico");
 
             if (!Directory.Exists(cartella_pacs))
                 Directory.CreateDirectory(cartella_pacs);
@@ -884,8 +884,13 @@ namespace CregManagerApp
                             isApproved = true;
                     }
 
+                    // Close() does not end this handler: return before Globals.User, which is
+                    // null after a refused login.
                     if (!isApproved)
+                    {
                         Close();
+                        return;
+                    }
 
                     Text = Text + " [" + Globals.User.Username + "] - Codice Regionale : " + Globals.User.CodiceRegionale;
 
