@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Elvetia.Sylenor.Contract;
+using Xunit;
+
+namespace CregManagerApp.Tests
+{
+    /// <summary>
+    /// Jobs of the program through WMain in this process (app folder = the tests' folder, host stand-in
+    /// DB new for each test); message boxes are closed as they open.
+    /// </summary>
+    [Collection("WMain")]
+    public class AppTests : IDisposable
+    {
+        static readonly string App = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string Cm = Path.Combine(App, "CM");
+        readonly string id = "REQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        WMain form;
+        Timer chiudiDialoghi;
+
+        static AppTests()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(App, "registry"));
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Elvetia-Teltaza").Close();
+            File.WriteAllText(Path.Combine(App, "..", "reg_map3.txt"), "89.7|VISITA GENERALE|A|-|01|1|89.7|-|20200101|\\N\n");
+        }
+
+        public AppTests()
+        {
+            Environment.SetEnvironmentVariable("SYLENOR_DB", Path.Combine(Path.GetTempPath(), id + ".db3"));
+            if (Directory.Exists(Cm))
+                Directory.Delete(Cm, true);
+            Directory.CreateDirectory(Path.Combine(Cm, "cmToMMG"));
+            Directory.CreateDirectory(Path.Combine(Cm, "mmgToCM"));
+            File.WriteAllText(Path.Combine(Cm, "cmToMMG", id + ".xml"),
+                "<PRESCRIZIONI_REQUEST><headerRichiesta><DATA_RICHIESTA>2024-05-17</DATA_RICHIESTA><ID_CLIENT>CM</ID_CLIENT>" +
+                "<ID_RICHIESTA>" + id + "</ID_RICHIESTA><CODICE_FISCALE_MMG>RSSMRA70A01H501U</CODICE_FISCALE_MMG><CODICE_MMM>123456</CODICE_MMM>" +
+                "</headerRichiesta><anagraficaAssistito><CODICE_FISCALE>BNCLCU60E10H501X</CODICE_FISCALE><NOME>LUCA</NOME><COGNOME>BIANCHI</COGNOME>" +
+                Prestazione("89.7", "1") + Prestazione("99.99", "2") + "</anagraficaAssistito></PRESCRIZIONI_REQUEST>");
+        }
+
+        string Prestazione(string codice, string n)
+        {
+            return "<prestazione><COD_PREST_REG>" + codice + "</COD_PREST_REG><DATA_PREVISTA>2024-05-17</DATA_PREVISTA>" +
+                "<RIF_CM_PRESTAZIONE>" + id + "." + n + "</RIF_CM_PRESTAZIONE><RIF_PAI>" + id + "</RIF_PAI></prestazione>";
+        }
+
+        /// <summary>Starts WMain with `hex(user)|hex(password)` as its first argument and waits for Shown and the import.</summary>
+        void Avvia(string utente = "medico")
+        {
+            chiudiDialoghi = new Timer { Interval = 200 };
+            chiudiDialoghi.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                    f.Close();
+            };
+            chiudiDialoghi.Start();
+            form = new WMain();
+            Set("_connectionParam", Hex(utente) + "|" + Hex("medico"));
+            bool shown = false;
+            form.Shown += (s, e) => shown = true;
+            form.Show();
+            Attendi(() => shown && !(bool)Get("import_in_progress"));
+        }
+
+        static string Hex(string s)
+        {
+            return string.Concat(s.Select(c => ((int)c).ToString("X2")));
+        }
+
+        object Chiama(string metodo, params object[] args)
+        {
+            MethodInfo m = typeof(WMain).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
+                .Single(x => x.Name == metodo && x.GetParameters().Length == args.Length);
+            return m.Invoke(form, args);
+        }
+
+        object Get(string campo)
+        {
+            return typeof(WMain).GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        void Set(string campo, object valore)
+        {
+            typeof(WMain).GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, valore);
+        }
+
+        /// <summary>Pumps messages until the condition holds.</summary>
+        static void Attendi(Func<bool> condizione)
+        {
+            DateTime fine = DateTime.Now.AddSeconds(60);
+            while (!condizione())
+            {
+                Assert.True(DateTime.Now < fine, "timeout");
+                Application.DoEvents();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (form != null && !form.IsDisposed)
+                form.Close();
+            if (chiudiDialoghi != null)
+                chiudiDialoghi.Dispose();
+        }
+
+        [Fact]
+        public void J1_AvvioEAccessoConCredenzialiEsadecimali()
+        {
+            Avvia();
+            Assert.Equal("Creg Manager [medico] - Codice Regionale : 123456", form.Text);
+        }
+
+        [Fact]
+        public void J2_ImportaRichiestaDaCartella()
+        {
+            Avvia();
+            var cm = new CregManager("", App);
+            Assert.Equal("123456", cm.GetHeaderRequest(id).CODICE_MMM);
+            Assert.Equal("89.7", cm.GetPrestazioniList(id).Single().COD_PREST_REG);
+            Assert.True(File.Exists(Path.Combine(Cm, "cmToMMG", "Storico", id + ".xml")));
+            Assert.False(File.Exists(Path.Combine(Cm, "cmToMMG", id + ".xml")));
+        }
+    }
+}
