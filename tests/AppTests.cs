@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Elvetia.Sylenor.Contract;
+using Utility;
 using Xunit;
 
 namespace CregManagerApp.Tests
@@ -99,6 +100,16 @@ namespace CregManagerApp.Tests
             }
         }
 
+        static string Host(string sql)
+        {
+            using (var cn = HostDb.HostDatabase.Open())
+            using (var cmd = cn.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
+        }
+
         public void Dispose()
         {
             if (form != null && !form.IsDisposed)
@@ -123,6 +134,31 @@ namespace CregManagerApp.Tests
             Assert.Equal("89.7", cm.GetPrestazioniList(id).Single().COD_PREST_REG);
             Assert.True(File.Exists(Path.Combine(Cm, "cmToMMG", "Storico", id + ".xml")));
             Assert.False(File.Exists(Path.Combine(Cm, "cmToMMG", id + ".xml")));
+        }
+
+        [Fact]
+        public void J4_AggiungePrestazioniInCartella()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            string esame = new CregManager("", App).GetPrestazioniList(id).Single().RIF_MW.esa2string();
+            Assert.Equal("0189.7|RAO40517", Host("SELECT ac_code || '|' || codice_giustificazione_prescrizione FROM cart_accert WHERE rowid = " + esame));
+            Assert.Equal("1", Host("SELECT count(*) FROM registri WHERE codice = '0000000000000000000001' AND registro = 'REG0036'"));
+            Assert.Equal("1", Host("SELECT count(*) FROM avvisi WHERE codice = '0000000000000000000001' AND testo = 'CREG_STAMPA_PRESCRIZIONI'"));
+        }
+
+        [Fact]
+        public void J6_EsportaRispostaEEliminaLaRichiesta()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            ((ListView)Get("lst_creg")).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Chiama("_esporta_creg");
+            string risposta = File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single());
+            Assert.Contains("<RIF_CM_PRESTAZIONE>" + id + ".1</RIF_CM_PRESTAZIONE><DATA_RICETTA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATA_RICETTA>", risposta);
+            Assert.Contains("<IUP>0301000000000", risposta);
+            Assert.Contains("<PRIORITA>P</PRIORITA>", risposta);
+            Assert.Null(new CregManager("", App).GetHeaderRequest(id));
         }
     }
 }
