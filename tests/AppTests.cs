@@ -21,6 +21,7 @@ namespace CregManagerApp.Tests
         readonly string id = "REQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
         WMain form;
         Timer chiudiDialoghi;
+        int dialoghi;
 
         static AppTests()
         {
@@ -50,17 +51,20 @@ namespace CregManagerApp.Tests
         }
 
         /// <summary>Starts WMain with `hex(user)|hex(password)` as its first argument and waits for Shown and the import.</summary>
-        void Avvia(string utente = "medico")
+        void Avvia(string password = "medico")
         {
             chiudiDialoghi = new Timer { Interval = 200 };
             chiudiDialoghi.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                {
                     f.Close();
+                    dialoghi++;
+                }
             };
             chiudiDialoghi.Start();
             form = new WMain();
-            Set("_connectionParam", Hex(utente) + "|" + Hex("medico"));
+            Set("_connectionParam", Hex("medico") + "|" + Hex(password));
             bool shown = false;
             form.Shown += (s, e) => shown = true;
             form.Show();
@@ -126,6 +130,15 @@ namespace CregManagerApp.Tests
         }
 
         [Fact]
+        public void J1_PasswordErrataRifiutaEChiude()
+        {
+            Avvia("sbagliata");
+            Assert.Equal("Creg Manager", form.Text);
+            Assert.Equal(2, dialoghi);
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
         public void J2_ImportaRichiestaDaCartella()
         {
             Avvia();
@@ -159,6 +172,18 @@ namespace CregManagerApp.Tests
             Assert.Contains("<IUP>0301000000000", risposta);
             Assert.Contains("<PRIORITA>P</PRIORITA>", risposta);
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+        }
+
+        [Fact]
+        public void J10_ChiusuraEsportaLeRichiestePronteEDisconnette()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            Chiama("ProcessCreg", id);
+            form.Close();
+            Assert.Contains("<IUP>0301000000000", File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single()));
+            Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+            Assert.Null(Globals.Sylenor);
         }
     }
 }
