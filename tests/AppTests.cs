@@ -13,7 +13,7 @@ namespace CregManagerApp.Tests
     /// Jobs of the program through WMain in this process (app folder = the tests' folder, host stand-in
     /// DB new for each test); message boxes are closed as they open.
     /// </summary>
-    [Collection("WMain")]
+    [Collection("SYLENOR_DB")]
     public class AppTests : IDisposable
     {
         static readonly string App = AppDomain.CurrentDomain.BaseDirectory;
@@ -120,6 +120,7 @@ namespace CregManagerApp.Tests
                 form.Close();
             if (chiudiDialoghi != null)
                 chiudiDialoghi.Dispose();
+            File.Delete(Environment.GetEnvironmentVariable("SYLENOR_DB"));
         }
 
         [Fact]
