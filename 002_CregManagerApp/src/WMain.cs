@@ -884,8 +884,8 @@ namespace CregManagerApp
                             isApproved = true;
                     }
 
-                    // Close() does not end this handler: return before Globals.User, which is
-                    // null after a refused login.
+                    // Close() does not end this handler: return before Globals.User, which after a
+                    // refused login is null or still the previous user.
                     if (!isApproved)
                     {
                         Close();
