@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Elvetia.Sylenor.Contract;
+using Utility;
+using Xunit;
+
+namespace CregManagerApp.Tests
+{
+    /// <summary>
+    /// Jobs of the program through WMain in this process (app folder = the tests' folder, host stand-in
+    /// DB new for each test); message boxes are closed as they open.
+    /// </summary>
+    [Collection("SYLENOR_DB")]
+    public class AppTests : IDisposable
+    {
+        static readonly string App = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string Cm = Path.Combine(App, "CM");
+        readonly string id = "REQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        WMain form;
+        Timer chiudiDialoghi;
+        int dialoghi;
+
+        static AppTests()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(App, "registry"));
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Elvetia-Teltaza").Close();
+            File.WriteAllText(Path.Combine(App, "..", "reg_map3.txt"), "89.7|VISITA GENERALE|A|-|01|1|89.7|-|20200101|\\N\n");
+        }
+
+        public AppTests()
+        {
+            Environment.SetEnvironmentVariable("SYLENOR_DB", Path.Combine(Path.GetTempPath(), id + ".db3"));
+            if (Directory.Exists(Cm))
+                Directory.Delete(Cm, true);
+            Directory.CreateDirectory(Path.Combine(Cm, "cmToMMG"));
+            Directory.CreateDirectory(Path.Combine(Cm, "mmgToCM"));
+            File.WriteAllText(Path.Combine(Cm, "cmToMMG", id + ".xml"),
+                "<PRESCRIZIONI_REQUEST><headerRichiesta><DATA_RICHIESTA>2024-05-17</DATA_RICHIESTA><ID_CLIENT>CM</ID_CLIENT>" +
+                "<ID_RICHIESTA>" + id + "</ID_RICHIESTA><CODICE_FISCALE_MMG>RSSMRA70A01H501U</CODICE_FISCALE_MMG><CODICE_MMM>123456</CODICE_MMM>" +
+                "</headerRichiesta><anagraficaAssistito><CODICE_FISCALE>BNCLCU60E10H501X</CODICE_FISCALE><NOME>LUCA</NOME><COGNOME>BIANCHI</COGNOME>" +
+                Prestazione("89.7", "1") + Prestazione("99.99", "2") + "</anagraficaAssistito></PRESCRIZIONI_REQUEST>");
+        }
+
+        string Prestazione(string codice, string n)
+        {
+            return "<prestazione><COD_PREST_REG>" + codice + "</COD_PREST_REG><DATA_PREVISTA>2024-05-17</DATA_PREVISTA>" +
+                "<RIF_CM_PRESTAZIONE>" + id + "." + n + "</RIF_CM_PRESTAZIONE><RIF_PAI>" + id + "</RIF_PAI></prestazione>";
+        }
+
+        /// <summary>Starts WMain with `hex(user)|hex(password)` as its first argument and waits for Shown and the import.</summary>
+        void Avvia(string password = "medico")
+        {
+            chiudiDialoghi = new Timer { Interval = 200 };
+            chiudiDialoghi.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                {
+                    f.Close();
+                    dialoghi++;
+                }
+            };
+            chiudiDialoghi.Start();
+            form = new WMain();
+            Set("_connectionParam", Hex("medico") + "|" + Hex(password));
+            bool shown = false;
+            form.Shown += (s, e) => shown = true;
+            form.Show();
+            Attendi(() => shown && !(bool)Get("import_in_progress"));
+        }
+
+        static string Hex(string s)
+        {
+            return string.Concat(s.Select(c => ((int)c).ToString("X2")));
+        }
+
+        object Chiama(string metodo, params object[] args)
+        {
+            MethodInfo m = typeof(WMain).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
+                .Single(x => x.Name == metodo && x.GetParameters().Length == args.Length);
+            return m.Invoke(form, args);
+        }
+
+        object Get(string campo)
+        {
+            return typeof(WMain).GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        void Set(string campo, object valore)
+        {
+            typeof(WMain).GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, valore);
+        }
+
+        /// <summary>Pumps messages until the condition holds.</summary>
+        static void Attendi(Func<bool> condizione)
+        {
+            DateTime fine = DateTime.Now.AddSeconds(60);
+            while (!condizione())
+            {
+                Assert.True(DateTime.Now < fine, "timeout");
+                Application.DoEvents();
+            }
+        }
+
+        static string Host(string sql)
+        {
+            using (var cn = HostDb.HostDatabase.Open())
+            using (var cmd = cn.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
+        }
+
+        public void Dispose()
+        {
+            if (form != null && !form.IsDisposed)
+                form.Close();
+            if (chiudiDialoghi != null)
+                chiudiDialoghi.Dispose();
+            File.Delete(Environment.GetEnvironmentVariable("SYLENOR_DB"));
+        }
+
+        [Fact]
+        public void J1_AvvioEAccessoConCredenzialiEsadecimali()
+        {
+            Avvia();
+            Assert.Equal("Creg Manager [medico] - Codice Regionale : 123456", form.Text);
+        }
+
+        [Fact]
+        public void J1_PasswordErrataRifiutaEChiude()
+        {
+            Avvia("sbagliata");
+            Assert.Equal("Creg Manager", form.Text);
+            Assert.Equal(2, dialoghi);
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void J2_ImportaRichiestaDaCartella()
+        {
+            Avvia();
+            var cm = new CregManager("", App);
+            Assert.Equal("123456", cm.GetHeaderRequest(id).CODICE_MMM);
+            Assert.Equal("89.7", cm.GetPrestazioniList(id).Single().COD_PREST_REG);
+            Assert.True(File.Exists(Path.Combine(Cm, "cmToMMG", "Storico", id + ".xml")));
+            Assert.False(File.Exists(Path.Combine(Cm, "cmToMMG", id + ".xml")));
+        }
+
+        [Fact]
+        public void J4_AggiungePrestazioniInCartella()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            string esame = new CregManager("", App).GetPrestazioniList(id).Single().RIF_MW.esa2string();
+            Assert.Equal("0189.7|RAO40517", Host("SELECT ac_code || '|' || codice_giustificazione_prescrizione FROM cart_accert WHERE rowid = " + esame));
+            Assert.Equal("1", Host("SELECT count(*) FROM registri WHERE codice = '0000000000000000000001' AND registro = 'REG0036'"));
+            Assert.Equal("1", Host("SELECT count(*) FROM avvisi WHERE codice = '0000000000000000000001' AND testo = 'CREG_STAMPA_PRESCRIZIONI'"));
+        }
+
+        [Fact]
+        public void J6_EsportaRispostaEEliminaLaRichiesta()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            ((ListView)Get("lst_creg")).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Chiama("_esporta_creg");
+            string risposta = File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single());
+            Assert.Contains("<RIF_CM_PRESTAZIONE>" + id + ".1</RIF_CM_PRESTAZIONE><DATA_RICETTA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATA_RICETTA>", risposta);
+            Assert.Contains("<IUP>0301000000000", risposta);
+            Assert.Contains("<PRIORITA>P</PRIORITA>", risposta);
+            Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+        }
+
+        [Fact]
+        public void J10_ChiusuraEsportaLeRichiestePronteEDisconnette()
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            Chiama("ProcessCreg", id);
+            form.Close();
+            Assert.Contains("<IUP>0301000000000", File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single()));
+            Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+            Assert.Null(Globals.Sylenor);
+        }
+    }
+}
