@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -185,6 +186,69 @@ namespace CregManagerApp.Tests
             Assert.Contains("<IUP>0301000000000", File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single()));
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
             Assert.Null(Globals.Sylenor);
+        }
+
+        /// <summary>Runs CregManagerApp.exe of the tests' folder as its own process; its exit code.</summary>
+        static int Silenzioso(string credenziali, string azione)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(App, "CregManagerApp.exe") + "\" \"" + credenziali + "\" \"" + azione + "\"") { UseShellExecute = false }))
+            {
+                Assert.True(p.WaitForExit(60000), "timeout");
+                return p.ExitCode;
+            }
+        }
+
+        /// <summary>The request imported and its service added in the host, then the silent export as a process.</summary>
+        void EsportaSilenziosa(string azione)
+        {
+            Avvia();
+            Chiama("ProcessCregForImport", id);
+            form.Close();
+            Assert.Equal(0, Silenzioso(Hex("medico") + "|" + Hex("medico"), azione));
+            Assert.Contains("<IUP>0301000000000", File.ReadAllText(Path.Combine(Cm, "mmgToCM", id + ".xml")));
+            Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+        }
+
+        [Fact]
+        public void J9_SilenziosaPerRichiestaECodiciDiUscita()
+        {
+            EsportaSilenziosa("E|" + Hex(id));
+            Assert.Equal(3, Silenzioso(Hex("medico") + "|" + Hex("sbagliata"), "E"));
+            Assert.Equal(2, Silenzioso(Hex("u"), "E"));
+        }
+
+        [Fact]
+        public void J9_SilenziosaTutteLeRichieste()
+        {
+            EsportaSilenziosa("E");
+        }
+
+        [Fact]
+        public void J9_SilenziosaPerCodiceFiscale()
+        {
+            EsportaSilenziosa("F|" + Hex("BNCLCU60E10H501X"));
+        }
+
+        [Fact]
+        public void J9_SilenziosaAnagraficaEPcsMode()
+        {
+            Avvia();
+            form.Close();
+            Assert.Equal(0, Silenzioso(Hex("u"), "L"));
+            Assert.Contains(id, File.ReadAllText(Path.Combine(Cm, "mmgToCM", "AnagraficaAssistiti.xml")));
+            using (var opzioni = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Elvetia-Teltaza\OPZIONI"))
+            {
+                opzioni.SetValue("pcs_mode", "1");
+                opzioni.Flush();
+                try
+                {
+                    Assert.Equal(100, Silenzioso(Hex("u"), "L"));
+                }
+                finally
+                {
+                    opzioni.DeleteValue("pcs_mode");
+                }
+            }
         }
     }
 }

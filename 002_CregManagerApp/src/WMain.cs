@@ -510,7 +510,10 @@ namespace CregManagerApp
             string pcs_mode = (string)ManagerProxy.getInstance().PropertiesManager.getResourceForRegion("OPZIONI", "pcs_mode", null);
             pcs_mode = pcs_mode != null ? pcs_mode : string.Empty;
             if (pcs_mode.Equals("1"))
+            {
                 _ExitApp(100);
+                return;
+            }
 
             //start da azioni di silent_mode
             if (_silectAction == SilentAction.ExportByCf || _silectAction == SilentAction.ExportByRequest)
@@ -861,6 +864,10 @@ namespace CregManagerApp
         /// </summary>
         private void WMain_Shown(object sender, EventArgs e)
         {
+            // Mono still raises Shown after Application.Exit in Load: a run that _ExitApp ended
+            // (connection already dropped) must not go on into the interactive login.
+            if (Globals.Sylenor == null)
+                return;
             try
             {
                 if (Globals.SylenorInstalled)
