@@ -25,7 +25,6 @@ namespace CregManagerApp.Tests
 
         static AppTests()
         {
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(App, "registry"));
             Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Elvetia-Teltaza").Close();
             File.WriteAllText(Path.Combine(App, "..", "reg_map3.txt"), "89.7|VISITA GENERALE|A|-|01|1|89.7|-|20200101|\\N\n");
         }
@@ -53,10 +52,12 @@ namespace CregManagerApp.Tests
         /// <summary>Starts WMain with `hex(user)|hex(password)` as its first argument and waits for Shown and the import.</summary>
         void Avvia(string password = "medico")
         {
+            // as in Application.Run: the import's BackgroundWorker reports back to this thread
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             chiudiDialoghi = new Timer { Interval = 200 };
             chiudiDialoghi.Tick += (s, e) =>
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
                 {
                     f.Close();
                     dialoghi++;
@@ -68,7 +69,7 @@ namespace CregManagerApp.Tests
             bool shown = false;
             form.Shown += (s, e) => shown = true;
             form.Show();
-            Attendi(() => shown && !(bool)Get("import_in_progress"));
+            Attendi(() => shown && !(bool)Get("import_in_progress"), () => "shown=" + shown + " import=" + Get("import_in_progress") + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.Text)));
         }
 
         static string Hex(string s)
@@ -94,12 +95,12 @@ namespace CregManagerApp.Tests
         }
 
         /// <summary>Pumps messages until the condition holds.</summary>
-        static void Attendi(Func<bool> condizione)
+        static void Attendi(Func<bool> condizione, Func<string> diag)
         {
             DateTime fine = DateTime.Now.AddSeconds(60);
             while (!condizione())
             {
-                Assert.True(DateTime.Now < fine, "timeout");
+                Assert.True(DateTime.Now < fine, "timeout " + diag());
                 Application.DoEvents();
             }
         }
