@@ -23,6 +23,7 @@ namespace CregManagerApp.Tests
         WMain form;
         Timer chiudiDialoghi;
         int dialoghi;
+        bool stampa;
 
         static AppTests()
         {
@@ -60,7 +61,10 @@ namespace CregManagerApp.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
                 {
-                    f.Close();
+                    if (stampa && f.Text == "Print")
+                        ((Button)f.AcceptButton).PerformClick();
+                    else
+                        f.Close();
                     dialoghi++;
                 }
             };
@@ -187,6 +191,26 @@ namespace CregManagerApp.Tests
             Assert.Contains("<IUP>0301000000000", File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single()));
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
             Assert.Null(Globals.Sylenor);
+        }
+
+        [Fact]
+        public void J8_StampaListaPazientiSullaStampante()
+        {
+            Avvia();
+            ((ListView)Get("lst_creg")).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Attendi(() => ((ListView)Get("lst_anagrafica_assistiti")).Items.Count > 0, () => "");
+            // the printer of .ci/run is cups-pdf, which writes each job as a PDF into ~/PDF
+            string pdf = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            string[] prima = Directory.Exists(pdf) ? Directory.GetFiles(pdf) : new string[0];
+            stampa = true;
+            Chiama("stampaListaPazientiToolStripMenuItem_Click", null, EventArgs.Empty);
+            Attendi(() => Directory.Exists(pdf) && Directory.GetFiles(pdf).Except(prima).Any(f => PdfToText(f).Contains("- BIANCHI LUCA (BNCLCU60E10H501X)")), () => "nessuna stampa in " + pdf);
+        }
+
+        static string PdfToText(string file)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }))
+                return p.StandardOutput.ReadToEnd();
         }
 
         /// <summary>Runs CregManagerApp.exe of the tests' folder as its own process; its exit code.</summary>
