@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -63,6 +64,12 @@ namespace CregManagerApp.Tests
                 {
                     if (stampa && f.Text == "Print")
                         ((Button)f.AcceptButton).PerformClick();
+                    else if (f is WProblemi)
+                    {
+                        // picks the patient's first problem and presses OK
+                        f.Controls.OfType<ListView>().Single().Items[0].Selected = true;
+                        ((Button)f.AcceptButton).PerformClick();
+                    }
                     else
                         f.Close();
                     dialoghi++;
@@ -126,6 +133,7 @@ namespace CregManagerApp.Tests
                 form.Close();
             if (chiudiDialoghi != null)
                 chiudiDialoghi.Dispose();
+            new CregManager("", App).DeleteCregRequest(id);
             File.Delete(Environment.GetEnvironmentVariable("SYLENOR_DB"));
         }
 
@@ -156,6 +164,43 @@ namespace CregManagerApp.Tests
             Assert.False(File.Exists(Path.Combine(Cm, "cmToMMG", id + ".xml")));
         }
 
+        ListView Lista(string nome)
+        {
+            return (ListView)Get(nome);
+        }
+
+        /// <summary>Selects the request, then its patient BIANCHI; the patient's services once listed.</summary>
+        ListView ApriPaziente()
+        {
+            Lista("lst_creg").Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Attendi(() => Lista("lst_anagrafica_assistiti").Items.Count > 0, () => "nessun paziente");
+            Lista("lst_anagrafica_assistiti").Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "BIANCHI").Selected = true;
+            Attendi(() => Lista("lst_prestazioni").Items.Count > 0, () => "nessuna prestazione");
+            return Lista("lst_prestazioni");
+        }
+
+        Prestazione Salvata()
+        {
+            return new CregManager("", App).GetPrestazione(id, id + ".1");
+        }
+
+        [Fact]
+        public void J3_SfogliaRichiestePazientiEPrestazioniColorate()
+        {
+            string file = Path.Combine(Cm, "cmToMMG", id + ".xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("</PRESCRIZIONI_REQUEST>",
+                "<anagraficaAssistito><CODICE_FISCALE>GNTDAA80A41H501K</CODICE_FISCALE><NOME>ADA</NOME><COGNOME>IGNOTA</COGNOME></anagraficaAssistito></PRESCRIZIONI_REQUEST>"));
+            Avvia();
+            ListView prestazioni = ApriPaziente();
+            var pazienti = Lista("lst_anagrafica_assistiti").Items.Cast<ListViewItem>().ToDictionary(i => i.SubItems[1].Text, i => i.ForeColor);
+            Assert.Equal(Color.Red, pazienti["IGNOTA"]);
+            Assert.NotEqual(Color.Red, pazienti["BIANCHI"]);
+            Assert.Equal(id + ".1|89.7|VISITA GENERALE", string.Join("|", prestazioni.Items.Cast<ListViewItem>().Single().SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(3).Select(x => x.Text)));
+            Assert.NotEqual(Color.Green, prestazioni.Items[0].ForeColor);
+            Chiama("_importa_creg_in_cartella");
+            Assert.Equal(Color.Green, prestazioni.Items.Cast<ListViewItem>().Single().ForeColor);
+        }
+
         [Fact]
         public void J4_AggiungePrestazioniInCartella()
         {
@@ -165,6 +210,40 @@ namespace CregManagerApp.Tests
             Assert.Equal("0189.7|RAO40517", Host("SELECT ac_code || '|' || codice_giustificazione_prescrizione FROM cart_accert WHERE rowid = " + esame));
             Assert.Equal("1", Host("SELECT count(*) FROM registri WHERE codice = '0000000000000000000001' AND registro = 'REG0036'"));
             Assert.Equal("1", Host("SELECT count(*) FROM avvisi WHERE codice = '0000000000000000000001' AND testo = 'CREG_STAMPA_PRESCRIZIONI'"));
+        }
+
+        [Fact]
+        public void J5_SelezionaTuttiAssociaRimuoviProblemaEdEscludi()
+        {
+            Avvia();
+            ListView prestazioni = ApriPaziente();
+            Chiama("toolStrip_esami_select_all_Click", null, EventArgs.Empty);
+            Chiama("toolStrip_associa_problema_Click", null, EventArgs.Empty);
+            Assert.Equal("0000001", Salvata().COD_PROBLEMA);
+            Assert.Equal(Color.YellowGreen, prestazioni.Items[0].ForeColor);
+            Chiama("toolStrip_esami_select_all_Click", null, EventArgs.Empty);
+            Chiama("toolStrip_esami_rimuovi_problema_Click", null, EventArgs.Empty);
+            Assert.Equal("", Salvata().COD_PROBLEMA);
+            Chiama("toolStrip_esami_select_all_Click", null, EventArgs.Empty);
+            Chiama("toolStrip_esami_escludi_Click", null, EventArgs.Empty);
+            Assert.Equal("ESCLUSA", Salvata().RIF_MW);
+            Assert.Equal(Color.Red, prestazioni.Items[0].ForeColor);
+            // the export's pass skips the excluded service: no exam to look up, no error box
+            Chiama("ProcessCreg", id);
+            Assert.Equal(2, dialoghi);
+        }
+
+        [Fact]
+        public void J5_EscludiSePresenteCollegaLEsameRecente()
+        {
+            Avvia();
+            ListView prestazioni = ApriPaziente();
+            Globals.Sylenor.SelectSingle(Globals.Sylenor.GetIdPazienteByCodiceFiscale("BNCLCU60E10H501X"));
+            string esame = Globals.Sylenor.AggiungiAccertamento("0189.7", "01");
+            prestazioni.Items[0].Selected = true;
+            Chiama("toolStrip_esami_esclusi_se_presente_Click", null, EventArgs.Empty);
+            Assert.Equal(esame, Salvata().RIF_MW);
+            Assert.Equal(Color.Green, prestazioni.Items[0].ForeColor);
         }
 
         [Fact]
@@ -179,6 +258,22 @@ namespace CregManagerApp.Tests
             Assert.Contains("<IUP>0301000000000", risposta);
             Assert.Contains("<PRIORITA>P</PRIORITA>", risposta);
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
+        }
+
+        [Fact]
+        public void J7_EliminaEAggiornaLaListaRichieste()
+        {
+            Avvia();
+            Lista("lst_creg").Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Chiama("toolStrip_creg_elimina_Click", null, EventArgs.Empty);
+            var cm = new CregManager("", App);
+            Assert.Null(cm.GetHeaderRequest(id));
+            Assert.Empty(cm.GetAnagraficaAssistitoList(id));
+            Assert.Empty(cm.GetPrestazioniList(id));
+            Assert.DoesNotContain(Lista("lst_creg").Items.Cast<ListViewItem>(), i => i.SubItems[2].Text == id);
+            cm.SetHeaderRequest(new HeaderRequest { ID_CLIENT = "CM", DATA_RICHIESTA = "2024-05-18", ID_RICHIESTA = id, CODICE_MMM = "123456" });
+            Chiama("toolStrip_creg_aggiorna_Click", null, EventArgs.Empty);
+            Assert.Contains(Lista("lst_creg").Items.Cast<ListViewItem>(), i => i.SubItems[2].Text == id);
         }
 
         [Fact]
@@ -218,7 +313,10 @@ namespace CregManagerApp.Tests
         {
             using (Process p = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(App, "CregManagerApp.exe") + "\" \"" + credenziali + "\" \"" + azione + "\"") { UseShellExecute = false }))
             {
-                Assert.True(p.WaitForExit(60000), "timeout");
+                bool finito = p.WaitForExit(60000);
+                if (!finito)
+                    p.Kill();
+                Assert.True(finito, "timeout");
                 return p.ExitCode;
             }
         }

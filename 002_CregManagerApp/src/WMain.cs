@@ -726,7 +726,7 @@ namespace CregManagerApp
                 List<Prestazione> _PRESTAZIONI = creg_manager.GetPrestazioniList(id_richiesta);
                 foreach (Prestazione prestazione in _PRESTAZIONI)
                 {
-                    if (string.IsNullOrEmpty(prestazione.IUP) && !string.IsNullOrEmpty(prestazione.RIF_MW) && prestazione.OUT == 0)
+                    if (string.IsNullOrEmpty(prestazione.IUP) && !string.IsNullOrEmpty(prestazione.RIF_MW) && prestazione.RIF_MW != "ESCLUSA" && prestazione.OUT == 0)
                     {
                     var id_paziente = Globals.Sylenor.GetIdPazienteByCodiceFiscale(prestazione.CODICE_FISCALE);
                     // RIF_MW holds the exam id stored at import time. It is passed through
@@ -1103,7 +1103,7 @@ namespace CregManagerApp
                     // DoEvents repaints the progress bar and also lets other UI events run between
                     // services.
                     Application.DoEvents();
-                    if (string.IsNullOrEmpty(prestazione.IUP) && !string.IsNullOrEmpty(prestazione.RIF_MW) && prestazione.OUT == 0)
+                    if (string.IsNullOrEmpty(prestazione.IUP) && !string.IsNullOrEmpty(prestazione.RIF_MW) && prestazione.RIF_MW != "ESCLUSA" && prestazione.OUT == 0)
                     {
                         var id_paziente = Globals.Sylenor.GetIdPazienteByCodiceFiscale(prestazione.CODICE_FISCALE);
 
