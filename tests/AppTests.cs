@@ -156,12 +156,18 @@ namespace CregManagerApp.Tests
         [Fact]
         public void J2_ImportaRichiestaDaCartella()
         {
+            string altroMedico = Path.Combine(Cm, "cmToMMG", "altro.xml");
+            File.WriteAllText(altroMedico, File.ReadAllText(Path.Combine(Cm, "cmToMMG", id + ".xml")).Replace(id, "X" + id).Replace("123456", "999999"));
             Avvia();
             var cm = new CregManager("", App);
             Assert.Equal("123456", cm.GetHeaderRequest(id).CODICE_MMM);
             Assert.Equal("89.7", cm.GetPrestazioniList(id).Single().COD_PREST_REG);
             Assert.True(File.Exists(Path.Combine(Cm, "cmToMMG", "Storico", id + ".xml")));
             Assert.False(File.Exists(Path.Combine(Cm, "cmToMMG", id + ".xml")));
+            // a request of another doctor's regional code is refused with a message and stays where it is
+            Assert.Null(cm.GetHeaderRequest("X" + id));
+            Assert.True(File.Exists(altroMedico));
+            Assert.Equal(1, dialoghi);
         }
 
         ListView Lista(string nome)
