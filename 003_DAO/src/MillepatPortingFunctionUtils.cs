@@ -1,28 +1,23 @@
 using System;
 using Beans;
-using Microsoft.Win32;
+using DAO.Sylenor;
 using Utility;
 
 namespace DAO
 {
     /// <summary>
-    /// Funzioni del millepat usate dal porting: opzioni della macchina nel registro e descrizioni estese dei farmaci
+    /// Funzioni del millepat usate dal porting: opzioni della macchina nel registro (tramite il gestore delle proprietà) e descrizioni estese dei farmaci
     /// </summary>
     public static class MillepatPortingFunctionUtils
     {
-        private const string prefix = "SOFTWARE\\Elvetia-Teltaza\\";
-
         /// <summary>
         /// Legge l'opzione "sottochiave\nome" dal registro della macchina
         /// </summary>
         public static string get_opzione_no_hldc(TipoOpzione tipo_opzione, string chiave)
         {
             int pos = chiave.LastIndexOf('\\');
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(prefix + chiave.Substring(0, Math.Max(pos, 0))))
-            {
-                object valore = key?.GetValue(chiave.Substring(pos + 1));
-                return valore == null ? string.Empty : valore.ToString();
-            }
+            object valore = ManagerProxy.getInstance().PropertiesManager.getResourceForNation(chiave.Substring(0, Math.Max(pos, 0)), chiave.Substring(pos + 1));
+            return valore == null ? string.Empty : valore.ToString();
         }
 
         /// <summary>
@@ -31,8 +26,7 @@ namespace DAO
         public static void set_opzione_no_hldc(TipoOpzione tipo_opzione, string chiave, string valore)
         {
             int pos = chiave.LastIndexOf('\\');
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(prefix + chiave.Substring(0, Math.Max(pos, 0))))
-                key.SetValue(chiave.Substring(pos + 1), valore ?? string.Empty);
+            ManagerProxy.getInstance().PropertiesManager.setResourceForNation(chiave.Substring(0, Math.Max(pos, 0)), chiave.Substring(pos + 1), valore ?? string.Empty);
         }
 
         /// <summary>
