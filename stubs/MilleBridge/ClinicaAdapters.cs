@@ -1,7 +1,6 @@
-// Stand-in for MilleBridge.dll: adapters of a patient's clinical record, read from (and, for PPIP and
-// prescriptions, written to) the host program's database (problema, intolleranza_da_farmaco, cart_accert,
-// pressione, cart_paz_ese, cart_terap, vaccino, annotazione_problema, cart_visite, prestazione_incentivante,
-// cart_impegnative, extended_impegnativa).
+// Stand-in for MilleBridge.dll: adapters of a patient's clinical record, read from the host program's database
+// (problema, intolleranza_da_farmaco, cart_accert, pressione, cart_paz_ese, cart_terap, vaccino,
+// annotazione_problema, cart_visite); exams, PPIP and prescriptions are in PrescrizioniAdapters.cs.
 using System;
 using System.Collections.Generic;
 using Beans;
