@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
@@ -101,6 +103,33 @@ namespace CregManagerApp.Tests
 
             SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "nuova", "050", "116", null, null, null);
             Assert.Throws<UnauthorizedAccessException>(() => SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "altra", "050", "116", null, null, null));
+        }
+
+        [Fact]
+        public void PrimoAccessoSamlSalvaIlSerialeDelCertificatoClienteERilegge()
+        {
+            // certmgr puts the certificate and its private key in Mono's personal store, where the sign-in picks it
+            string pfx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "medico.pfx"), pds = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDS");
+            var cert = new X509Certificate2(pfx, "");
+            Process.Start("certmgr", "-add -c -p \"\" My " + pfx).WaitForExit();
+            Registro.setResourceForNation(@"mw_gate\LIGURIA", "use_saml_auth", "1");
+            Beans.User intestatario = new Beans.User { CodiceFiscale = "RSSMRA70A01H501U", CodiceRegione = "070", CodiceAsl = "101", IdMw = new Beans.IdMwUser("0000001") };
+            Beans.Credenziali credenziali = new Beans.Credenziali { Username = "verdi", Password = "segreta" };
+            try
+            {
+                Assert.NotNull(SoapConfigurationManager.GetSamlAssertion("LIGURIA", "C.1.1", "BNCLGU80A01L219X", credenziali, intestatario));
+                Assert.Equal(cert.SerialNumber, File.ReadAllText(Path.Combine(pds, "LIGURIA", "_aut.tmp")));
+                Assert.NotNull(SoapConfigurationManager.GetSamlAssertion("LIGURIA", "C.1.2", "BNCLGU80A01L219X", credenziali, intestatario));
+            }
+            finally
+            {
+                var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(cert);
+                store.Close();
+                if (Directory.Exists(pds))
+                    Directory.Delete(pds, true);
+            }
         }
 
         [Fact]

@@ -193,6 +193,26 @@ namespace CregManagerApp.Tests
         }
 
         [Fact]
+        public void EsenzioneNonDisattivataDelProblemaSullaNuovaImpegnativa()
+        {
+            Connetti(false);
+            sylenor.SelectSingle(Bianchi);
+            foreach (string sigla in new[] { "a", "B" })
+            {
+                using (var conn = HostDb.HostDatabase.Open())
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = "UPDATE cart_paz_ese SET sigla_si = @sigla";
+                    cmd.Parameters.AddWithValue("@sigla", sigla);
+                    cmd.ExecuteNonQuery();
+                }
+                string impegnativa = sylenor.GetIdImpegnativaFromIdAccertamento(GenericUtils.esa2string(sylenor.AggiungiAccertamento("B123", "01")));
+                var publ = System.Xml.Linq.XElement.Parse(sylenor.GeneraPublImpegnativaString(Bianchi, impegnativa));
+                Assert.Equal(sigla == "a" ? "0031" : "", publ.Descendants("codice_esenzione").Single().Value);
+            }
+        }
+
+        [Fact]
         public void ScrittureSulPaziente()
         {
             Connetti(false);

@@ -1,4 +1,6 @@
 using System.IO;
+using DAO.Sylenor;
+using Microsoft.Win32;
 using Elvetia.Log;
 using log4net.Core;
 using log4net.Layout;
@@ -27,6 +29,29 @@ namespace CregManagerApp.Tests
             string written = File.ReadAllText(file).Trim();
             Assert.NotEqual("", written);
             Assert.DoesNotContain("RSSMRA70A01H501U", written);
+        }
+
+        [Fact]
+        public void DaoBaseLogEncryptedUnlessDevelopLog()
+        {
+            string log = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "log", "DAO_BASE.log");
+            using (RegistryKey gate = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Elvetia-Teltaza\mw_gate"))
+            {
+                foreach (string develop in new[] { "no", "yes" })
+                {
+                    gate.SetValue("develop_log", develop);
+                    long inizio = File.Exists(log) ? new FileInfo(log).Length : 0;
+                    Assert.ThrowsAny<System.Exception>(() => DaoTools.GetMetadatiIHE("", null, "LAZIO", "SATPE", "", DaoTools.DocumentTypes.CDA, null));
+                    using (var stream = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        stream.Position = inizio;
+                        string scritto = new StreamReader(stream).ReadToEnd();
+                        Assert.Contains("ERROR ToolsLogger - ", scritto);
+                        Assert.Equal(develop == "yes", scritto.Contains("GetMetadatiIHE: eccezione 1"));
+                    }
+                }
+                gate.DeleteValue("develop_log");
+            }
         }
 
         [Fact]

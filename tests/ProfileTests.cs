@@ -102,6 +102,26 @@ namespace CregManagerApp.Tests
         }
 
         [Fact]
+        public void CertificateCountersSavedApartAndReadAtLogin()
+        {
+            var sylenor = new DAO.Sylenor.Sylenor();
+            string messaggio = "";
+            using (var login = new LoginManager(sylenor))
+                Assert.True(login.bAccept("medico", "medico", ref messaggio, null));
+            using (var pm = new ProfileManager(sylenor))
+            {
+                pm.IncrementIllnessCertificate();
+                pm.IncrementIllnessCertificate();
+                pm.IncrementInvaliditaCertificate();
+            }
+            using (var login = new LoginManager(sylenor))
+                Assert.True(login.bAccept("medico", "medico", ref messaggio, null));
+            Assert.Equal(2, Globals.User.ProgressivoInvioCertMalattia);
+            Assert.Equal(1, Globals.User.ProgressivoInvioCertInvalidita);
+            sylenor.Disconnetti();
+        }
+
+        [Fact]
         public void MilleCabVersionAndExemptionFromHostDb()
         {
             HostDb.HostDatabase.Open().Dispose();

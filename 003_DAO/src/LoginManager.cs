@@ -14,6 +14,7 @@ namespace DAO
         public const string LICENSE_NAME_ONLY_INPS = "integrazione_sogei_inps";
         private const string LICENSE_NAME_ONLY_MEF = "integrazione_sogei_mef";
         private const string OPZIONE_PROGRESSIVO_CERT = "progressivo_invio_cert_malattia";
+        private const string OPZIONE_PROGRESSIVO_CERT_INVALIDITA = "progressivo_invio_cert_invalidita";
 
         private ISylenor sylenor;
 
@@ -42,6 +43,8 @@ namespace DAO
                 int progressivo;
                 if (int.TryParse(sylenor.GetOpzione(TipoOpzione.Utente, OPZIONE_PROGRESSIVO_CERT), out progressivo))
                     acnUser.ProgressivoInvioCertMalattia = progressivo;
+                if (int.TryParse(sylenor.GetOpzione(TipoOpzione.Utente, OPZIONE_PROGRESSIVO_CERT_INVALIDITA), out progressivo))
+                    acnUser.ProgressivoInvioCertInvalidita = progressivo;
                 Globals.User = acnUser;
                 return true;
             }
@@ -68,11 +71,19 @@ namespace DAO
         }
 
         /// <summary>
-        /// Salva il contatore dei certificati inviati tra le opzioni dell'utente
+        /// Salva il contatore dei certificati di malattia inviati tra le opzioni dell'utente
         /// </summary>
         public void UpdateIllnessCertificateCount(int progressivo)
         {
             sylenor.SetOpzione(TipoOpzione.Utente, OPZIONE_PROGRESSIVO_CERT, progressivo.ToString());
+        }
+
+        /// <summary>
+        /// Salva il contatore dei certificati di invalidità inviati tra le opzioni dell'utente
+        /// </summary>
+        public void UpdateInvaliditaCertificateCount(int progressivo)
+        {
+            sylenor.SetOpzione(TipoOpzione.Utente, OPZIONE_PROGRESSIVO_CERT_INVALIDITA, progressivo.ToString());
         }
 
         public void Dispose()

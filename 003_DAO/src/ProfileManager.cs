@@ -548,7 +548,7 @@ namespace DAO
             Globals.User.ProgressivoInvioCertInvalidita = Globals.User.ProgressivoInvioCertInvalidita + 1;
             using (LoginManager loginManager = new LoginManager(sylenor))
             {
-                loginManager.UpdateIllnessCertificateCount(Globals.User.ProgressivoInvioCertInvalidita);
+                loginManager.UpdateInvaliditaCertificateCount(Globals.User.ProgressivoInvioCertInvalidita);
             }
         }
 

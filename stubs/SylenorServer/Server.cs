@@ -476,7 +476,7 @@ namespace SylenorServer
                 "VALUES (@0, @1, @2, @2, @2, 'RIC', today(), @3, 'S', '0', now(), now())", paziente, utente, codice, problema);
             long imp = Inserisci("INSERT INTO cart_impegnative (codice, userid, firmatario, data_open, motivo, codice_esenzione, priorita, " +
                 "concesso_ssn, data_upd, time_last) SELECT @0, @1, @1, today(), coalesce(p.nome_problema, ''), " +
-                "coalesce((SELECT cod_ese FROM cart_paz_ese e WHERE e.codice = @0 AND e.cp_code = p.codice_icd9_cm AND ascii(e.sigla_si) <= 96), ''), " +
+                "coalesce((SELECT cod_ese FROM cart_paz_ese e WHERE e.codice = @0 AND e.cp_code = p.codice_icd9_cm AND lower(coalesce(e.sigla_si, '')) <> 'b'), ''), " +
                 "'P', 'S', now(), now() FROM (SELECT 1) LEFT JOIN problema p ON p.codice = @0 AND (p.codice_icd9_cm = @2 OR p.rowid = @2)",
                 paziente, utente, Raw(problema));
             string regione = Valore("SELECT coalesce(codice_regione, '') FROM users WHERE userid = @0", utente);

@@ -391,7 +391,7 @@ namespace DAO_BASE
                     // serial; otherwise nothing is saved and the next call asks again.
                     if ((cert != null) && (!String.IsNullOrEmpty(cert.SerialNumber)))
                     {
-                        Directory.CreateDirectory("PDS\\" + projectId + "\\");
+                        Directory.CreateDirectory(Path.Combine("PDS", projectId));
                         File.WriteAllText("PDS\\" + projectId + "\\_aut.tmp", cert.SerialNumber);
                     }
                 }
