@@ -15,6 +15,26 @@ namespace CregManagerApp.Tests
         [Fact]
         public void EncryptedAppenderWritesNoClearText()
         {
+            Assert.DoesNotContain("RSSMRA70A01H501U", ScriviCifrato());
+            // the encryption key can't be had (crypto.key beside the program is unreadable): nothing is written in clear
+            string chiave = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "crypto.key");
+            if (File.Exists(chiave))
+                File.Move(chiave, chiave + ".bak");
+            Directory.CreateDirectory(chiave);
+            try
+            {
+                Assert.DoesNotContain("RSSMRA70A01H501U", ScriviCifrato(false));
+            }
+            finally
+            {
+                Directory.Delete(chiave);
+                if (File.Exists(chiave + ".bak"))
+                    File.Move(chiave + ".bak", chiave);
+            }
+        }
+
+        static string ScriviCifrato(bool scritto = true)
+        {
             string file = Path.Combine(Path.GetTempPath(), "enc_" + System.Guid.NewGuid().ToString("N") + ".log");
             var repo = (Hierarchy)log4net.LogManager.CreateRepository("enc_" + System.Guid.NewGuid().ToString("N"));
             var layout = new PatternLayout("%message%newline");
@@ -26,9 +46,9 @@ namespace CregManagerApp.Tests
             log4net.LogManager.GetLogger(repo.Name, "t").Info(new LoggerObject("paziente RSSMRA70A01H501U", "CF", "030"));
             repo.Shutdown();
 
-            string written = File.ReadAllText(file).Trim();
-            Assert.NotEqual("", written);
-            Assert.DoesNotContain("RSSMRA70A01H501U", written);
+            string written = File.Exists(file) ? File.ReadAllText(file).Trim() : "";
+            Assert.Equal(scritto, written != "");
+            return written;
         }
 
         [Fact]

@@ -36,12 +36,12 @@ namespace Elvetia.Log
                 LoggingEventData data = (LoggingEventData)field.GetValue(loggingEvent);
                 data.Message = toAppendMessage;
                 field.SetValue(loggingEvent, data);
+                base.Append(loggingEvent);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ErrorHandler.Error("EncryptedRollingFileAppender: messaggio non cifrato, non scritto", ex);
             }
-            base.Append(loggingEvent);
         }
 
         private bool IsGateDevelopLogging()
