@@ -134,6 +134,7 @@ namespace CregManagerApp.Tests
             if (chiudiDialoghi != null)
                 chiudiDialoghi.Dispose();
             new CregManager("", App).DeleteCregRequest(id);
+            new CregManager("", App).DeleteCregRequest("X" + id);
             File.Delete(Environment.GetEnvironmentVariable("SYLENOR_DB"));
         }
 
@@ -158,6 +159,9 @@ namespace CregManagerApp.Tests
         {
             string altroMedico = Path.Combine(Cm, "cmToMMG", "altro.xml");
             File.WriteAllText(altroMedico, File.ReadAllText(Path.Combine(Cm, "cmToMMG", id + ".xml")).Replace(id, "X" + id).Replace("123456", "999999"));
+            // the last service comes without its optional RIF_PAI: the request is read all the same
+            string file = Path.Combine(Cm, "cmToMMG", id + ".xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<RIF_PAI>" + id + "</RIF_PAI></prestazione></anagraficaAssistito>", "</prestazione></anagraficaAssistito>"));
             Avvia();
             var cm = new CregManager("", App);
             Assert.Equal("123456", cm.GetHeaderRequest(id).CODICE_MMM);
@@ -168,6 +172,11 @@ namespace CregManagerApp.Tests
             Assert.Null(cm.GetHeaderRequest("X" + id));
             Assert.True(File.Exists(altroMedico));
             Assert.Equal(1, dialoghi);
+            // the same service (PAI and CM references) sent again in another request: the row found is updated
+            Prestazione rinviata = cm.GetPrestazione(id, id + ".1");
+            rinviata.ID_RICHIESTA = "X" + id;
+            cm.SetPrestazione(rinviata);
+            Assert.NotNull(cm.GetPrestazione("X" + id, id + ".1"));
         }
 
         ListView Lista(string nome)
@@ -216,6 +225,9 @@ namespace CregManagerApp.Tests
             Assert.Equal("0189.7|RAO40517", Host("SELECT ac_code || '|' || codice_giustificazione_prescrizione FROM cart_accert WHERE rowid = " + esame));
             Assert.Equal("1", Host("SELECT count(*) FROM registri WHERE codice = '0000000000000000000001' AND registro = 'REG0036'"));
             Assert.Equal("1", Host("SELECT count(*) FROM avvisi WHERE codice = '0000000000000000000001' AND testo = 'CREG_STAMPA_PRESCRIZIONI'"));
+            // the imported mark (column IN) is stored with the exam id
+            new CregManager("", App).UpdatePrestazioneSetImportedToMw(Salvata(), "3132");
+            Assert.Equal("3132", Salvata().RIF_MW);
         }
 
         [Fact]
@@ -247,6 +259,13 @@ namespace CregManagerApp.Tests
             Globals.Sylenor.SelectSingle(Globals.Sylenor.GetIdPazienteByCodiceFiscale("BNCLCU60E10H501X"));
             string esame = Globals.Sylenor.AggiungiAccertamento("0189.7", "01");
             prestazioni.Items[0].Selected = true;
+            // a service whose code the catalogue no longer lists: nothing linked, no error, cursor back
+            object catalogo = Get("CatalogoPrestazioni");
+            Set("CatalogoPrestazioni", new System.Collections.Generic.List<CatalogoItem>());
+            Chiama("toolStrip_esami_esclusi_se_presente_Click", null, EventArgs.Empty);
+            Assert.True(string.IsNullOrEmpty(Salvata().RIF_MW));
+            Assert.Equal(Cursors.Default, form.Cursor);
+            Set("CatalogoPrestazioni", catalogo);
             Chiama("toolStrip_esami_esclusi_se_presente_Click", null, EventArgs.Empty);
             Assert.Equal(esame, Salvata().RIF_MW);
             Assert.Equal(Color.Green, prestazioni.Items[0].ForeColor);
@@ -263,6 +282,10 @@ namespace CregManagerApp.Tests
             Assert.Contains("<RIF_CM_PRESTAZIONE>" + id + ".1</RIF_CM_PRESTAZIONE><DATA_RICETTA>" + DateTime.Today.ToString("yyyy-MM-dd") + "</DATA_RICETTA>", risposta);
             Assert.Contains("<IUP>0301000000000", risposta);
             Assert.Contains("<PRIORITA>P</PRIORITA>", risposta);
+            var documento = new System.Xml.XmlDocument();
+            documento.LoadXml(risposta);
+            // the response's elements have no attributes: a search by first attribute finds none
+            Assert.Null(XmlUtils.FindElementByTag_Attribute(documento, "prestazione", id));
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
         }
 
@@ -285,11 +308,17 @@ namespace CregManagerApp.Tests
         [Fact]
         public void J10_ChiusuraEsportaLeRichiestePronteEDisconnette()
         {
+            // a second ready request: both answers are written in the same pass, within a second
+            string file = Path.Combine(Cm, "cmToMMG", id + ".xml");
+            File.WriteAllText(Path.Combine(Cm, "cmToMMG", "X" + id + ".xml"), File.ReadAllText(file).Replace(id, "X" + id));
             Avvia();
-            Chiama("ProcessCregForImport", id);
-            Chiama("ProcessCreg", id);
+            foreach (string richiesta in new[] { id, "X" + id })
+            {
+                Chiama("ProcessCregForImport", richiesta);
+                Chiama("ProcessCreg", richiesta);
+            }
             form.Close();
-            Assert.Contains("<IUP>0301000000000", File.ReadAllText(Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Single()));
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(Cm, "mmgToCM")).Count(f => File.ReadAllText(f).Contains("<IUP>0301000000000")));
             Assert.Null(new CregManager("", App).GetHeaderRequest(id));
             Assert.Null(Globals.Sylenor);
         }
@@ -300,12 +329,14 @@ namespace CregManagerApp.Tests
             Avvia();
             ((ListView)Get("lst_creg")).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
             Attendi(() => ((ListView)Get("lst_anagrafica_assistiti")).Items.Count > 0, () => "");
+            // a click on empty space of the request list: no request selected, its patients still listed
+            Lista("lst_creg").SelectedItems.Clear();
             // the printer of .ci/run is cups-pdf, which writes each job as a PDF into ~/PDF
             string pdf = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
             string[] prima = Directory.Exists(pdf) ? Directory.GetFiles(pdf) : new string[0];
             stampa = true;
             Chiama("stampaListaPazientiToolStripMenuItem_Click", null, EventArgs.Empty);
-            Attendi(() => Directory.Exists(pdf) && Directory.GetFiles(pdf).Except(prima).Any(f => PdfToText(f).Contains("- BIANCHI LUCA (BNCLCU60E10H501X)")), () => "nessuna stampa in " + pdf);
+            Attendi(() => Directory.Exists(pdf) && Directory.GetFiles(pdf).Except(prima).Any(f => PdfToText(f).Contains("del 2024-05-17") && PdfToText(f).Contains("- BIANCHI LUCA (BNCLCU60E10H501X)")), () => "nessuna stampa in " + pdf);
         }
 
         static string PdfToText(string file)

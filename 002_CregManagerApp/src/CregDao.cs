@@ -120,7 +120,7 @@ namespace CregManagerApp
             }
             else
             {
-                retValue = InternalUpdatePrestazione(prestazione);
+                retValue = InternalUpdatePrestazione(prestazione, retValue);
             }
             return retValue;
         }
@@ -142,7 +142,7 @@ namespace CregManagerApp
             }
             else
             {
-                retValue = InternalUpdatePrestazione(prestazione);
+                retValue = InternalUpdatePrestazione(prestazione, retValue);
             }
             return retValue;
         }
@@ -163,7 +163,7 @@ namespace CregManagerApp
             }
             else
             {
-                retValue = InternalUpdatePrestazione(prestazione);
+                retValue = InternalUpdatePrestazione(prestazione, retValue);
             }
             return retValue;
         }
@@ -265,8 +265,9 @@ namespace CregManagerApp
         /// Aggiorna la prestazione nel data base
         /// </summary>
         /// <param name="prestazione"></param>
+        /// <param name="trovata">Riga trovata dalla ricerca: l'aggiornamento la cerca per la sua chiave</param>
         /// <returns></returns>
-        private Prestazione InternalUpdatePrestazione(Prestazione prestazione)
+        private Prestazione InternalUpdatePrestazione(Prestazione prestazione, Prestazione trovata)
         {
             using (DbConnection cn = CreateConnection())
             {
@@ -285,7 +286,7 @@ namespace CregManagerApp
                                         "PRIORITA = @PRIORITA, " +
                                         "CODICE_ESENZIONE = @CODICE_ESENZIONE, " +
                                         "OUT = @OUT " +
-                                    "WHERE ID_RICHIESTA = @ID_RICHIESTA AND RIF_CM_PRESTAZIONE = @RIF_CM_PRESTAZIONE";
+                                    "WHERE ID_RICHIESTA = @ID_RICHIESTA_TROVATA AND RIF_CM_PRESTAZIONE = @RIF_CM_PRESTAZIONE_TROVATA";
 
                 using (DbCommand cm = cn.CreateCommand())
                 {
@@ -304,6 +305,8 @@ namespace CregManagerApp
                     cm.Parameters.Add(CreateParameter(cm, "@CODICE_ESENZIONE", DbType.String));
                     cm.Parameters.Add(CreateParameter(cm, "@RIF_MW", DbType.String));
                     cm.Parameters.Add(CreateParameter(cm, "@OUT", DbType.Int32));
+                    cm.Parameters.Add(CreateParameter(cm, "@ID_RICHIESTA_TROVATA", DbType.String));
+                    cm.Parameters.Add(CreateParameter(cm, "@RIF_CM_PRESTAZIONE_TROVATA", DbType.String));
                     cm.Parameters["@RIF_CM_PRESTAZIONE"].Value = prestazione.RIF_CM_PRESTAZIONE;
                     cm.Parameters["@RIF_PAI"].Value = prestazione.RIF_PAI;
                     cm.Parameters["@ID_RICHIESTA"].Value = prestazione.ID_RICHIESTA;
@@ -318,6 +321,8 @@ namespace CregManagerApp
                     cm.Parameters["@CODICE_ESENZIONE"].Value = prestazione.CODICE_ESENZIONE;
                     cm.Parameters["@RIF_MW"].Value = prestazione.RIF_MW;
                     cm.Parameters["@OUT"].Value = prestazione.OUT;
+                    cm.Parameters["@ID_RICHIESTA_TROVATA"].Value = trovata.ID_RICHIESTA;
+                    cm.Parameters["@RIF_CM_PRESTAZIONE_TROVATA"].Value = trovata.RIF_CM_PRESTAZIONE;
                     try
                     {
                         cm.ExecuteNonQuery();
@@ -344,7 +349,7 @@ namespace CregManagerApp
                 string query =
                     "UPDATE Prestazione " +
                     "set " +
-                        "IN = True, " +
+                        "\"IN\" = True, " +
                         "RIF_MW = @RIF_MW " +
                     "WHERE ID_RICHIESTA = @ID_RICHIESTA " +
                         "AND RIF_CM_PRESTAZIONE = @RIF_CM_PRESTAZIONE";

@@ -118,6 +118,7 @@ namespace CregManagerApp
             {
                 
                 Logger.Error(e.Message);
+                throw new CregDaoException(CREG_ERR_SQL, e.Message);
             }
         }
 

@@ -102,6 +102,9 @@ namespace CregManagerApp
                     catch { }
                 }
             }
+            //Il codice fiscale può seguire le prestazioni
+            foreach (Prestazione prestazione in prestazioni)
+                prestazione.CODICE_FISCALE = anagraficaAssistito.CODICE_FISCALE;
             anagraficaAssistito.PRESTAZIONI = prestazioni;
 
             return anagraficaAssistito;
@@ -112,16 +115,16 @@ namespace CregManagerApp
             Prestazione prestazione = new Prestazione();
             prestazione.ID_RICHIESTA = id_richiesta;
             prestazione.CODICE_FISCALE = codice_fiscale; 
-            prestazione.COD_PREST_REG = subNodo.SelectSingleNode("COD_PREST_REG").InnerText;
-            prestazione.DATA_PREVISTA = subNodo.SelectSingleNode("DATA_PREVISTA").InnerText;
-            prestazione.RIF_CM_PRESTAZIONE = subNodo.SelectSingleNode("RIF_CM_PRESTAZIONE").InnerText;
-            prestazione.RIF_PAI = subNodo.SelectSingleNode("RIF_PAI").InnerText;
+            prestazione.COD_PREST_REG = getValueFromNode(subNodo, "COD_PREST_REG");
+            prestazione.DATA_PREVISTA = getValueFromNode(subNodo, "DATA_PREVISTA");
+            prestazione.RIF_CM_PRESTAZIONE = getValueFromNode(subNodo, "RIF_CM_PRESTAZIONE");
+            prestazione.RIF_PAI = getValueFromNode(subNodo, "RIF_PAI");
             prestazione.OUT = 0;
             return prestazione;
         }
 
 
-        private static string getValueFromNode(XmlDocument doc, string nodePath)
+        private static string getValueFromNode(XmlNode doc, string nodePath)
         {
             XmlNode nodo;
             nodo = doc.SelectSingleNode(nodePath);

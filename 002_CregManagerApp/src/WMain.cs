@@ -546,7 +546,7 @@ namespace CregManagerApp
         /// Silent export by request. For each request stored for the doctor's regional code it
         /// fills the prescription data, writes the response XML and deletes the request if every
         /// service is resolved. An empty id_richiesta processes all requests. Any exception stops
-        /// the loop without logging.
+        /// the loop and is logged.
         /// </summary>
         private void _esporta_creg_silent_no_visual_from_id_richiesta(string id_richiesta)
         {
@@ -574,9 +574,9 @@ namespace CregManagerApp
                     }            
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Logger.Error(ex.Message);
             }
         }
 
@@ -602,9 +602,9 @@ namespace CregManagerApp
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Logger.Error(ex.Message);
             }
 
 
@@ -795,7 +795,9 @@ namespace CregManagerApp
             catch (Exception ex)
                 {
                     Logger.Error(ex.Message);
-                    MessageBox.Show(ex.Message, "CREG MANAGER", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    // Silent runs show no dialog: a modal box would block the process before its exit.
+                    if (_silectAction == SilentAction.None)
+                        MessageBox.Show(ex.Message, "CREG MANAGER", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
         }
 
@@ -1238,14 +1240,15 @@ namespace CregManagerApp
                         percentage++;
                     }
                 }
-                // Shown only when the loop finishes; an exception in this method is logged but not
-                // shown.
+                // Shown only when the loop finishes; an exception in this method is logged and
+                // shown instead.
                 MessageBox.Show("Creg processato con successo.", "CREG MANAGER", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
             }
             catch (Exception ex)
             {
                 Logger.Error(ex.Message);
+                MessageBox.Show(ex.Message, "CREG MANAGER", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
@@ -1339,7 +1342,7 @@ namespace CregManagerApp
                 var cartella = Path.Combine(Properties.Settings.Default.CM_Folder, "mmgToCM");
                 if (Directory.Exists(cartella))
                 { 
-                    cartella = Path.Combine(cartella, "mmgToCM" + DateTime.Now.ToString("yyyyMMddHHmmssdd")) + ".xml";
+                    cartella = Path.Combine(cartella, "mmgToCM" + DateTime.Now.ToString("yyyyMMddHHmmssff")) + ".xml";
                     using (StreamWriter writer = new StreamWriter(cartella))
                     {
                         writer.Write(response);
@@ -1748,7 +1751,8 @@ namespace CregManagerApp
 
         /// <summary>
         /// Re-enables the UI and clears import_in_progress, which releases the wait loop in
-        /// loadCreg(string[]).
+        /// loadCreg(string[]). An import that stopped on an error (e.g. a service not stored) is
+        /// shown.
         /// </summary>
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -1756,6 +1760,8 @@ namespace CregManagerApp
             toolStripProgressBar1.Value = 0;
             import_in_progress = false;
             this.Cursor = Cursors.Default;
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, "CREG MANAGER", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         /// <summary>
@@ -2030,7 +2036,8 @@ namespace CregManagerApp
                 CregManager creg_manager = new CregManager("", AppDomain.CurrentDomain.BaseDirectory);
                 Prestazione prestazione = creg_manager.GetPrestazione(id_richiesta, codice_prestazione);
 
-            var _accertamenti = Globals.Sylenor.GetAccertamentiPaziente(id_paziente, false, true, _catalogoItem.CD_BRANCA + prestazione.COD_PREST_REG);
+            // A regional code the catalogue no longer lists has no branch code: no exam of it is looked up.
+            var _accertamenti = _catalogoItem == null ? new List<Beans.Accertamento>() : Globals.Sylenor.GetAccertamentiPaziente(id_paziente, false, true, _catalogoItem.CD_BRANCA + prestazione.COD_PREST_REG);
             var _trovato = false;
             string id_presazione_scansione = string.Empty;
             foreach (Beans.Accertamento a in _accertamenti)
@@ -2173,7 +2180,7 @@ namespace CregManagerApp
         }
 
         /// <summary>
-        /// Prints the selected request's date as a title and one line per listed patient as
+        /// Prints the listed request's date as a title and one line per listed patient as
         /// surname, name and fiscal code. The title sits at the top margin and each patient line is
         /// one font height plus 5 units lower, with 7 more after the title, so the first patient is
         /// at top + 2h + 12. Everything goes on one page, because HasMorePages is never set.
@@ -2194,9 +2201,9 @@ namespace CregManagerApp
 
                 PointF point = new PointF(startX, lineHeight);
 
-                // Reads the date from the selected request row; the patient list is only filled
-                // after a request has been selected.
-                ex.Graphics.DrawString("Lista pazienti Creg Manager del " + lst_creg.SelectedItems[0].SubItems[1].Text, font,Brushes.Black, point);
+                // Reads the date of the request whose patients are listed (_RIFERIMENTO_CREG): a click
+                // on empty space of the request list leaves no row selected but the patients listed.
+                ex.Graphics.DrawString("Lista pazienti Creg Manager del " + new CregManager("", AppDomain.CurrentDomain.BaseDirectory).GetHeaderRequest(_RIFERIMENTO_CREG).DATA_RICHIESTA, font,Brushes.Black, point);
                 lineHeight += font.GetHeight() + 7;
 
                 foreach (ListViewItem item in lst_anagrafica_assistiti.Items)

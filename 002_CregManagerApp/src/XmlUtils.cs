@@ -41,7 +41,7 @@ namespace CregManagerApp
 
             for (int index = 0; index < xNodeLst.Count; index++)
             {
-                if (xNodeLst[index].Attributes[0].Value == attribute)
+                if (xNodeLst[index].Attributes.Count > 0 && xNodeLst[index].Attributes[0].Value == attribute)
                 {
                     xElemReturned = (XmlElement)xNodeLst[index];
                 }
