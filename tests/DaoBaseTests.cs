@@ -133,6 +133,38 @@ namespace CregManagerApp.Tests
         }
 
         [Fact]
+        public void TokenScadutoNonPiuRestituito()
+        {
+            MemoryTokenManager tokens = new MemoryTokenManager();
+            tokens.PutToken("valido", "secToken_DOGE_C.1.1", "RSSMRA70A01H501U", DateTime.Now.AddMinutes(30));
+            Assert.Equal("valido", tokens.GetToken<string>("secToken_DOGE_C.1.1", "RSSMRA70A01H501U"));
+            tokens.PutToken("scaduto", "secToken_DOGE_C.1.1", "RSSMRA70A01H501U", DateTime.Now.AddMinutes(-1));
+            Assert.Null(tokens.GetToken<string>("secToken_DOGE_C.1.1", "RSSMRA70A01H501U"));
+        }
+
+        [Fact]
+        public void LogDiRichiestaERispostaNelleCartelleDelProgetto()
+        {
+            // il log va in Temp\Log accanto all'eseguibile (qui il testhost): la cartella creata dal test viene tolta
+            string temp = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "Temp"), log = Path.Combine(temp, "Log");
+            bool nuova = !Directory.Exists(temp);
+            Registro.setResourceForNation("mw_gate", "debug", "yes");
+            try
+            {
+                ManagerProxy.getInstance().DebugLogManager.LogRequest("<richiesta/>", "DOGE", "GetAssertion", false);
+                ManagerProxy.getInstance().DebugLogManager.LogResponse("<risposta/>", "DOGE", "GetAssertion", false);
+                Assert.True(File.Exists(Path.Combine(log, "DOGE_request", "GetAssertion_request.xml")));
+                Assert.True(File.Exists(Path.Combine(log, "DOGE_response", "GetAssertion_response.xml")));
+            }
+            finally
+            {
+                Registro.setResourceForNation("mw_gate", "debug", "no");
+                if (Directory.Exists(log))
+                    Directory.Delete(nuova ? temp : log, true);
+            }
+        }
+
+        [Fact]
         public void MailManagerInviaAlServerSmtpDelleImpostazioni()
         {
             TcpListener server = new TcpListener(IPAddress.Loopback, 0);
@@ -264,6 +296,17 @@ namespace CregManagerApp.Tests
             Assert.Equal(new[] { "rossi", "segreta", "1234" }, new[] { lette.Username, lette.Password, lette.Pincode });
             Assert.False(DaoTools.IsCredenzialiComplete(DaoTools.GetCredenziali("VENETO", "BNCLGU80A01L219X", false, sylenor), false));
             Assert.Same(medico, DaoTools.GetIntestatarioCorrente(DaoTools.IntestatarioTypes.INTESTATARIO_CREDENZIALI_EFFETTIVO, medico, null, "VENETO", sylenor, true));
+        }
+
+        [Fact]
+        public void SostitutoSenzaTitolareDelPazienteIntestaAlTitolareDelMaster()
+        {
+            ((Beans.User)sylenor.User).Tipo = Beans.TipoUtente.Sostituto;
+            Beans.User sostituto = new Beans.User { Tipo = Beans.TipoUtente.Sostituto, CodiceFiscale = "BNCLGU80A01L219X" };
+            sylenor.SetOpzione(Beans.TipoOpzione.Opzioni, "userid_titolare_master", "0000001");
+
+            Assert.Equal(CF_MEDICO, DaoTools.GetIntestatarioCorrente(DaoTools.IntestatarioTypes.INTESTATARIO_CREDENZIALI_POTENZIALE, sostituto, new Beans.IdMwUser(""), null, sylenor).CodiceFiscale);
+            Assert.Equal(CF_MEDICO, DaoTools.GetIntestatarioCorrente(DaoTools.IntestatarioTypes.INTESTATARIO_CREDENZIALI_POTENZIALE, sostituto, null, null, sylenor).CodiceFiscale);
         }
     }
 }

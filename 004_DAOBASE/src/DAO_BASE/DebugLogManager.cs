@@ -145,6 +145,7 @@ namespace DAO_BASE
                 Directory.CreateDirectory(folderLog);
 
                 string fileName = folderLog + "\\" + relFileName;
+                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 
                 if (bGetUniqueFilename)
                 {
@@ -169,6 +170,7 @@ namespace DAO_BASE
                     
                     // aggiunge il sottopercorso relativo al percorso assoluto DEVELOP
                     String fileNameDevelop = folderDevelopLog + "\\" + relFileName;
+                    Directory.CreateDirectory(Path.GetDirectoryName(fileNameDevelop));
                     
                     if (bGetUniqueFilename)
                     {

@@ -9,7 +9,7 @@ namespace DAO_BASE
     public class MemoryTokenManager : Elvetia.Sylenor.Contract.ITokenManager
     {
         /// <summary>
-        /// Restituisce un token dal suo nome il codice fiscale dell'assistito del cui oggetto viene archiviato il token
+        /// Restituisce un token dal suo nome il codice fiscale dell'assistito del cui oggetto viene archiviato il token, finché non è scaduto
         /// </summary>
         /// <typeparam name="T">Tipo del token</typeparam>
         /// <param name="tokenName">nome del token</param>
@@ -19,7 +19,7 @@ namespace DAO_BASE
         {
             T token = default(T);
             string key = tokenName + "_" + cf;
-            if (tokensMap.ContainsKey(key))
+            if (tokensMap.ContainsKey(key) && DateTime.Now < expiresMap[key])
             {
                 token = (T)tokensMap[key];
             }
@@ -43,6 +43,7 @@ namespace DAO_BASE
             }
 
             tokensMap.Add(key, token);
+            expiresMap[key] = Expires;
             return true;
         }
 
@@ -64,5 +65,6 @@ namespace DAO_BASE
         }
 
         private Dictionary<string, object> tokensMap = new Dictionary<string, object>();
+        private Dictionary<string, DateTime> expiresMap = new Dictionary<string, DateTime>();
     }
 }

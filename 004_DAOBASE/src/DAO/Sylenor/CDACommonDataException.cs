@@ -44,6 +44,7 @@ namespace DAO.Sylenor
         /// <param name="info">The serialization information.</param>
         /// <param name="context">The streaming context.</param>
         protected CDACommonDataException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         { }
     }
 }

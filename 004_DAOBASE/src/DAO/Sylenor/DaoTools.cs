@@ -210,6 +210,11 @@ namespace DAO.Sylenor
                 toolsLogger.Error(MethodBase.GetCurrentMethod().Name + ": eccezione");
                 throw new Exception("errore di configurazione: xslt (" + idProgetto + "_xsl_path_" + tipoServizio + ") non trovato nei registri");
             }
+            finally
+            {
+                if (subKey != null)
+                    subKey.Close();
+            }
 
             return regionalFileName;
         }
@@ -928,7 +933,7 @@ namespace DAO.Sylenor
             // se l'utente è un sostituto passivo verifico se il titolare è ospite, 
             // in questo caso come intestatario della prescrizione scelgo il padre dell'ospite, altrimenti il titolare stesso
             // recupero utente di cui sono sostituto
-            if (!string.IsNullOrEmpty(idMwTitolareAssistito.IdEsa))
+            if (idMwTitolareAssistito != null && !string.IsNullOrEmpty(idMwTitolareAssistito.IdEsa))
             {
                 titolareAssistito = sylenor.GetProfessionista(idMwTitolareAssistito);
                 if (titolareAssistito.SonoOspite)
@@ -940,11 +945,11 @@ namespace DAO.Sylenor
             }
             // se il titolare non ha l'ospitalità allora intestatario padre è il titolare dell'assistito 
             // se l'assistito è ospite recupero il padre
-            if (!string.IsNullOrEmpty(titolareAssistito.IdMw.IdEsa) && !titolareAssistito.SonoOspite)
+            if (titolareAssistito != null && !string.IsNullOrEmpty(titolareAssistito.IdMw.IdEsa) && !titolareAssistito.SonoOspite)
             {
                 intestatarioCorrente = titolareAssistito;
             }
-            else if (!string.IsNullOrEmpty(titolareAssistito.IdMw.IdEsa) && titolareAssistito.SonoOspite)
+            else if (titolareAssistito != null && !string.IsNullOrEmpty(titolareAssistito.IdMw.IdEsa) && titolareAssistito.SonoOspite)
             {
                 intestatarioCorrente = padreOspite;
             }
@@ -1423,6 +1428,7 @@ namespace DAO.Sylenor
 
                     string patchMw = subKey.GetValue("Patch_MW").ToString();
                     string setupMw = subKey.GetValue("Setup_MW").ToString();
+                    subKey.Close();
 
                     return String.Format("Setup: {0} - Patch: {1}", setupMw, patchMw);
                 }
