@@ -19,7 +19,7 @@ namespace DAO_BASE
         {
             T token = default(T);
             string key = tokenName + "_" + cf;
-            if (tokensMap.ContainsKey(key) && DateTime.Now < expiresMap[key])
+            if (tokensMap.ContainsKey(key) && DateTime.UtcNow < expiresMap[key].ToUniversalTime())
             {
                 token = (T)tokensMap[key];
             }
