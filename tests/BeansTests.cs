@@ -17,8 +17,8 @@ namespace CregManagerApp.Tests
             "<PAZIENTE io_id_paziente='P1'><PERSONA><cognome>Rossi</cognome><codice_fiscale>RSSMRA70A01H501U</codice_fiscale><sesso>F</sesso>" +
             "<NASCITA><data_evento>{0}</data_evento></NASCITA><RESIDENZA><INDIRIZZO><via_piazza>Via Roma</via_piazza><cap>20100</cap><comune>Milano</comune><sigla_provincia>MI</sigla_provincia></INDIRIZZO></RESIDENZA></PERSONA>" +
             "<ASL_DI_ASSISTENZA><ASL><codice_asl>301</codice_asl></ASL></ASL_DI_ASSISTENZA><MMG><codice_regionale_mmg>123456</codice_regionale_mmg></MMG></PAZIENTE>" +
-            "<PAZIENTE io_id_paziente='P2'><PERSONA><cognome>Bianchi</cognome><sesso>M</sesso></PERSONA></PAZIENTE></Elenco_pazienti>" +
-            "<Elenco_esenzioni><ESENZIONE io_id_paziente='P1'><CODICE_ESENZIONE codice='031' tipo_codice='E'/><data_rilascio>2020-05-10</data_rilascio><numero_esenzione>77</numero_esenzione></ESENZIONE></Elenco_esenzioni>" +
+            "<PAZIENTE io_id_paziente='P2'><PERSONA><cognome>Bianchi</cognome><sesso>M</sesso></PERSONA></PAZIENTE><PAZIENTE><PERSONA><cognome>Verdi</cognome></PERSONA></PAZIENTE></Elenco_pazienti>" +
+            "<Elenco_esenzioni><ESENZIONE io_id_paziente='P1'><CODICE_ESENZIONE codice='031' tipo_codice='E'/><data_rilascio>2020-05-10</data_rilascio><data_scadenza>2025-05-10</data_scadenza><numero_esenzione>77</numero_esenzione></ESENZIONE></Elenco_esenzioni>" +
             "<Elenco_problemi><PROBLEMA io_id_paziente='P2'><nome_problema>Ipertensione</nome_problema><codice_icd9_cm>401.9</codice_icd9_cm><data_inizio>2019-01-02</data_inizio></PROBLEMA>" +
             "<PROBLEMA io_id_paziente='P9'><codice_icd9_cm>250</codice_icd9_cm></PROBLEMA></Elenco_problemi>" +
             "<Elenco_misure_pressione><PRESSIONE io_id_paziente='P1'><data_esecuzione>2021-03-04</data_esecuzione><pressione_minima>80</pressione_minima><pressione_massima>130</pressione_massima></PRESSIONE></Elenco_misure_pressione>" +
@@ -38,6 +38,7 @@ namespace CregManagerApp.Tests
             Esenzione esenzione = rossi.Esenzioni.Single();
             Assert.Equal(new[] { "031", "E", "77" }, new[] { esenzione.Codice, esenzione.Sigla, esenzione.Numero });
             Assert.Equal(new DateTime(2020, 5, 10), esenzione.DataRilascio);
+            Assert.Equal(new DateTime(2025, 5, 10), esenzione.DataScadenza);
             MisurePressione pressione = rossi.Pressioni.Single();
             Assert.Equal(new[] { "80", "130" }, new[] { pressione.Minima, pressione.Massima });
             Assert.Equal(new DateTime(2021, 3, 4), pressione.DataEsecuzione);
@@ -73,16 +74,30 @@ namespace CregManagerApp.Tests
             Assert.Equal("30303030303030303030303030303030303030303031", paziente.ValueFromKey("hex_id_paziente_mw"));
 
             var esenzione = new Esenzione();
-            esenzione.Load(new[] { "codice_nazionale_esenzione", "data_rilascio" }, new[] { "048", new DateTime(2020, 5, 10).ToString() });
+            esenzione.Load(new[] { "codice_nazionale_esenzione", "data_rilascio", "data_scadenza" }, new[] { "048", new DateTime(2020, 5, 10).ToString(), "" });
             Assert.Equal("048", esenzione.ValueFromKey("codice_nazionale_esenzione"));
             Assert.Equal("2020-05-10", esenzione.ValueFromKey("data_rilascio"));
             Assert.Equal("[N/A]", esenzione.ValueFromKey("data_scadenza"));
         }
 
         [Fact]
-        public void PazienteGivesEmptyTextForUnknownKey()
+        public void BeansLoadUnparsableDateAsMissing()
         {
-            Assert.Equal("", new Paziente().ValueFromKey("chiave_sconosciuta"));
+            var accertamento = new Accertamento();
+            accertamento.Load(new[] { "data_richiesta" }, new[] { "" });
+            Assert.Equal("", accertamento.ValueFromKey("data_richiesta"));
+            var terapia = new Terapia();
+            terapia.Load(new[] { "data_prescrizione" }, new[] { "[N/A]" });
+            Assert.Equal("[N/A]", terapia.ValueFromKey("data_prescrizione"));
+        }
+
+        [Fact]
+        public void NewPazienteGivesEmptyTextForUnknownKeyAndMissingId()
+        {
+            var paziente = new Paziente();
+            Assert.Equal("", paziente.ValueFromKey("chiave_sconosciuta"));
+            Assert.Equal("", paziente.ValueFromKey("hex_id_paziente_mw"));
+            Assert.Null(paziente.Id);
         }
 
         [Fact]

@@ -921,18 +921,15 @@ namespace Beans
                     break;
                 case "data_richiesta":
                     DateTime data_r;
-                    DateTime.TryParse(value, out data_r);
-                    _data_richiesta = data_r;
+                    _data_richiesta = DateTime.TryParse(value, out data_r) ? data_r : (DateTime?)null;
                     break;
                 case "data_esecuzione":
                     DateTime data_e;
-                    DateTime.TryParse(value, out data_e);
-                    _data_esecuzione = data_e;
+                    _data_esecuzione = DateTime.TryParse(value, out data_e) ? data_e : (DateTime?)null;
                     break;
                 case "data_esecuzione_presunta":
                     DateTime data_ep;
-                    DateTime.TryParse(value, out data_ep);
-                    _data_esecuzione_presunta = data_ep;
+                    _data_esecuzione_presunta = DateTime.TryParse(value, out data_ep) ? data_ep : (DateTime?)null;
                     break;
                 case "codice_mw_tipo_esenzione":
                     SiglaEsenzione = value;

@@ -71,8 +71,7 @@ namespace Beans
 
                 case "data_registrazione":
                     DateTime tmp;
-                    DateTime.TryParse(value, out tmp);
-                    dataregistrazione = tmp;
+                    dataregistrazione = DateTime.TryParse(value, out tmp) ? tmp : (DateTime?)null;
                     break;
 
                 case "id_problema_mw":

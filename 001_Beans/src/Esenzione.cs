@@ -103,13 +103,11 @@ namespace Beans
                     break;
                 case "data_scadenza":
                     DateTime estensione;
-                    DateTime.TryParse(value, out estensione);
-                    datascadenza = estensione;
+                    datascadenza = DateTime.TryParse(value, out estensione) ? estensione : (DateTime?)null;
                     break;
                 case "data_rilascio":
                     DateTime rilascio;
-                    DateTime.TryParse(value, out rilascio);
-                    datarilascio = rilascio;
+                    datarilascio = DateTime.TryParse(value, out rilascio) ? rilascio : (DateTime?)null;
                     break;
             }
 

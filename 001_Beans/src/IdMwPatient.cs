@@ -22,7 +22,7 @@ namespace Beans
 
         public override int GetHashCode()
         {
-            return idStr.GetHashCode();
+            return idStr == null ? 0 : idStr.GetHashCode();
         }
 
         public String IdEsa

@@ -126,8 +126,7 @@ namespace Beans
 
                 case "data_registrazione":
                     DateTime tmp;
-                    DateTime.TryParse(value, out tmp);
-                    this.DataRegistrazione = tmp;
+                    this.DataRegistrazione = DateTime.TryParse(value, out tmp) ? tmp : (DateTime?)null;
                     break;
 
                 case "codice_minsan":

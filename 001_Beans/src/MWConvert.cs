@@ -44,7 +44,7 @@ namespace Beans
                     {
                         String pazid = null;
                         Esenzione esenzione = DecodeEsenzione(nodo, out pazid);
-                        if (String.IsNullOrEmpty(pazid)) continue;
+                        if (String.IsNullOrEmpty(pazid) || esenzione == null) continue;
 
                         if (dict.ContainsKey(pazid))
                         {
@@ -213,7 +213,7 @@ namespace Beans
 
         private static PPIP DecodePpip(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -257,7 +257,7 @@ namespace Beans
 
         private static Vaccino DecodeVaccino(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -295,7 +295,7 @@ namespace Beans
 
         private static Certificato DecodeCertificato(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -317,7 +317,7 @@ namespace Beans
 
         private static Allergia DecodeIntolleranza(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -346,7 +346,7 @@ namespace Beans
 
         private static MisurePressione DecodePressione(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -375,7 +375,7 @@ namespace Beans
 
         public static Terapia DecodeTerapia(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -425,7 +425,7 @@ namespace Beans
 
         public static Accertamento DecodeAccertamento(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -461,7 +461,7 @@ namespace Beans
 
         public static Esenzione DecodeEsenzione(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -500,7 +500,7 @@ namespace Beans
 
         public static Problema DecodeProblema(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             // se l'id paziente non c'e', la prestazione e' orfana
             if (String.IsNullOrEmpty(pazid)) return null;
 
@@ -530,7 +530,7 @@ namespace Beans
 
         public static PazienteMW DecodePaziente(XmlNode nodo, out String pazid)
         {
-            pazid = nodo.Attributes["io_id_paziente"].Value;
+            pazid = nodo.Attributes["io_id_paziente"]?.Value;
             PazienteMW paziente = new PazienteMW();
 
             String data = null;

@@ -235,7 +235,8 @@ namespace Beans
                     value = IDTitolare.IdEsa;
                     break;
                 case "hex_id_paziente_mw":
-                    value = IdMw.IdEsa;
+                    if (IdMw != null)
+                        value = IdMw.IdEsa;
                     break;
                 case "sesso":
                     // Only Sesso.Maschio gives "M"; every other value of the enum gives "F".

@@ -136,7 +136,7 @@ namespace Beans.Beans
         /// Identificativo aggiuntivo di Sylenor
         /// </summary>
         [Obsolete]
-        public string Id { get { return idMw.IdStr; } set { if (idMw == null) idMw = new IdMwPatient(); idMw.IdStr = value; } }
+        public string Id { get { return idMw == null ? null : idMw.IdStr; } set { if (idMw == null) idMw = new IdMwPatient(); idMw.IdStr = value; } }
         public IdMwPatient IdMw { get { return idMw; } set { idMw = value; } }
         /// <summary>
         /// Cognome del paziente

@@ -705,8 +705,7 @@ namespace Beans
                 case "data_prescrizione":
                     {
                         DateTime data;
-                        DateTime.TryParse(value, out data);
-                        data_prescrizione = data;
+                        data_prescrizione = DateTime.TryParse(value, out data) ? data : (DateTime?)null;
                     }
                     break;
             }

@@ -116,7 +116,9 @@ namespace Beans.Beans
                         if (qta <= 0) { 
                             qta = 1;
                         }
-                        prelievoResult.Add(tp.Value, qta);
+                        int qtaPrec;
+                        prelievoResult.TryGetValue(tp.Value, out qtaPrec);
+                        prelievoResult[tp.Value] = qtaPrec + qta;
                     }
                 }            
             }

@@ -98,6 +98,7 @@ namespace Beans.Printer.old
                 catch (Exception ex)
                 {
                     string errors = string.Empty + ex.Message;
+                    throw;
                 }
                 return sw.ToString();
             }
