@@ -124,6 +124,7 @@ namespace CregManagerApp.Tests
             Assert.True(sylenor.DisattivaEsenzioni("0000001", new List<Esenzione> { es }));
             Assert.Equal("b", sylenor.GetListaEsenzioni(Bianchi).Single().Sigla);
             Assert.Equal(new[] { "401.9" }, sylenor.GetNosologici("IPERT").Select(n => n.Codice));
+            Assert.Empty(sylenor.GetNosologici("NESSUNO"));
         }
 
         [Theory, InlineData(false), InlineData(true)]
@@ -237,6 +238,20 @@ namespace CregManagerApp.Tests
                 "(SELECT count(*) FROM cart_immagini WHERE note = 'NOTA'), (SELECT giorni_prognosi FROM certificato), (SELECT count(*) FROM diario), (SELECT count(*) FROM avvisi)").Single());
             sylenor.SalvaEsenzione(new Esenzione { IdPazienteMw = Bianchi, Codice = "0013", Sigla = "A", DataRilascio = DateTime.Today, DataScadenza = DateTime.Today.AddYears(1) });
             Assert.Equal("|" + Beans.Utils.ConvertToHex(Bianchi.IdStr + "0031") + "|" + Beans.Utils.ConvertToHex(Bianchi.IdStr + "0013") + "|", sylenor.GetListaPazientiConEsenzioniAttive("0000001", "0031|0013"));
+        }
+
+        [Fact]
+        public void DatiMancanti()
+        {
+            Connetti(false);
+            Assert.True(sylenor.ExecuteCommand("INSERT INTO problema (codice, nome_problema, data_inizio, classe_patologia) VALUES ('0000000000000000000001', 'INTOLLERANZA LATTOSIO', '2022-05-01', 'intolleranze')"));
+            Assert.Contains(sylenor.GetListaAllergie(Bianchi, false), a => a.Nome == "INTOLLERANZA LATTOSIO" && a.Codice == null);
+            sylenor.SalvaEsenzione(new Esenzione { IdPazienteMw = Bianchi, Codice = "0013", Sigla = "A", DataRilascio = DateTime.Today });
+            Assert.Contains(sylenor.GetListaEsenzioni(Bianchi), e => e.Codice == "0013" && e.DataScadenza == null);
+            var paziente = new Paziente { Cognome = "GIALLI", Nome = "ELSA", Sesso = Sesso.Femmina, DataNascita = new DateTime(1990, 1, 1), CodiceFiscale = "GLLLSE90A41H501A" };
+            paziente.Residenza.Via = "VIA ROMA";
+            paziente.Residenza.Numero = "1";
+            Assert.Equal("VIA ROMA", sylenor.GetPaziente(new IdMwPatient(sylenor.CreaPaziente(Medico.IdEsa, paziente))).Residenza.Via);
         }
 
         [Fact]

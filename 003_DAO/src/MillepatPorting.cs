@@ -294,7 +294,7 @@ namespace DAO
                     case DettaglioFarmaco.ATC_PTPA:
                         if (farmaco.Principio_Attivo != null)
                         {
-                            string ptpa = farmaco.Principio_Attivo.CodicePrincipioAttivo;
+                            result = farmaco.Principio_Attivo.CodicePrincipioAttivo;
                         }
                         break;
                     case DettaglioFarmaco.CLASSE:
@@ -1217,6 +1217,7 @@ namespace DAO
             catch (Exception ex)
             {
                 logger.Error(ex);
+                throw;
             }
 
         }

@@ -112,6 +112,7 @@ namespace DAO.MillePat
             mwIdApplicazione = idApplicazione;
             mwSwChiamante = swChiamante;
 
+            this.ReleaseComObject(ref ole_millepat);
             ole_millepat = Microsoft.VisualBasic.Interaction.CreateObject("Sylenor.Server");
             
             try
@@ -562,6 +563,7 @@ namespace DAO.MillePat
             string[] records = Regex.Split(tabelleGetResultsetPerRicercaResult2, "\r\n");
             foreach (string record in records)
             {
+                if (String.IsNullOrEmpty(record)) continue;
                 //il record viene splittato con la tabulazione, e memorizzato
                 // in un array di stringhe
                 string[] dettagli = Regex.Split(record.Replace("\"", ""), "\t");

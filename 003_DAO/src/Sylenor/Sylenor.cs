@@ -154,6 +154,7 @@ namespace DAO.Sylenor
                 millepat.ScriviAttributo(handleHL, "breve_nota_pressione", press.Nota);
 
             millepat.Aggiorna(handleHL);
+            millepat.DestroyObject(handleHL);
             return handle;
         }
 
@@ -183,7 +184,8 @@ namespace DAO.Sylenor
                 {
                     // Intolleranza da problema
                     tipoCodice = TipoCodice.ICD9;
-                    codice = (string)riga["codice_icd9_cm"];
+                    if (!riga.IsNull("codice_icd9_cm"))
+                        codice = (string)riga["codice_icd9_cm"];
                     if (!string.IsNullOrEmpty(codice))
                         codice = codice.Trim();
 
@@ -216,7 +218,8 @@ namespace DAO.Sylenor
             }
 
             tipoCodice = TipoCodice.ICD9;
-            codice = (string)riga["codice_icd9_cm"];
+            if (!riga.IsNull("codice_icd9_cm"))
+                codice = (string)riga["codice_icd9_cm"];
             if (!string.IsNullOrEmpty(codice))
                 codice = codice.Trim();
             nome = (string)riga["nome_problema"];
@@ -1220,10 +1223,10 @@ namespace DAO.Sylenor
             string nominativo = String.Empty;
             if (tabella.Rows.Count > 0)
             {
-                if (tabella.Rows[0]["cognome"] != null)
+                if (!tabella.Rows[0].IsNull("cognome"))
                     nominativo = (string)tabella.Rows[0]["cognome"];
                 if (!string.IsNullOrEmpty(nominativo))
-                    if (tabella.Rows[0]["nome"] != null)
+                    if (!tabella.Rows[0].IsNull("nome"))
                         nominativo = nominativo + "|" + (string)tabella.Rows[0]["nome"];
             }
 
@@ -1239,10 +1242,10 @@ namespace DAO.Sylenor
             string nominativo = String.Empty;
             if (tabella.Rows.Count > 0)
             {
-                if (tabella.Rows[0]["cognome"] != null)
+                if (!tabella.Rows[0].IsNull("cognome"))
                     nominativo = (string)tabella.Rows[0]["cognome"];
                 if (!string.IsNullOrEmpty(nominativo))
-                    if (tabella.Rows[0]["nome"] != null)
+                    if (!tabella.Rows[0].IsNull("nome"))
                         nominativo = nominativo + "|" + (string)tabella.Rows[0]["nome"];
             }
             return nominativo;
@@ -1291,7 +1294,7 @@ namespace DAO.Sylenor
                 numeRes = pzt[pzt.Length - 1];
                 if (Utility.GenericUtils.IsCivicNumber(numeRes))
                 {
-                    paziente.Residenza.Via = indirizzo.Replace(numeRes, string.Empty).TrimEnd();
+                    paziente.Residenza.Via = indirizzo.Substring(0, indirizzo.Length - numeRes.Length).TrimEnd();
                     if (paziente.Residenza.Via.EndsWith(",")) paziente.Residenza.Via = paziente.Residenza.Via.TrimEnd().Remove(paziente.Residenza.Via.Length - 1);
                     paziente.Residenza.Numero = numeRes;
                 }
@@ -1325,7 +1328,7 @@ namespace DAO.Sylenor
                 numeDom = pzt[pzt.Length - 1];
                 if (GenericUtils.IsCivicNumber(numeDom))
                 {
-                    paziente.Domicilio.Via = indirizzo.Replace(numeDom, string.Empty).TrimEnd();
+                    paziente.Domicilio.Via = indirizzo.Substring(0, indirizzo.Length - numeDom.Length).TrimEnd();
                     if (paziente.Domicilio.Via.EndsWith(",")) paziente.Domicilio.Via = paziente.Domicilio.Via.TrimEnd().Remove(paziente.Domicilio.Via.Length - 1);
                     paziente.Domicilio.Numero = numeDom;
                 }
@@ -2286,7 +2289,8 @@ namespace DAO.Sylenor
                 string sqlCmd = " UPDATE pazienti SET comune_di_nascita = " + Quote(paziente.ComuneNascita);
                 sqlCmd += " ,provincia_nascita = " + Quote(paziente.ProvinciaNascita);
                 sqlCmd += " WHERE codice = " + Quote(pazienteId);
-                this.ExecuteCommand(sqlCmd);
+                if (!this.ExecuteCommand(sqlCmd))
+                    throw new Exception("Aggiornamento del paziente " + pazienteId + " non riuscito");
                 this.ExecuteCommand("commit");
 
                 sqlCmd = " UPDATE nos_002 SET pa_ind = " + Quote(paziente.Domicilio.Via);
@@ -2317,11 +2321,13 @@ namespace DAO.Sylenor
                 sqlCmd += " ,data_upd = " + Quote(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 sqlCmd += " ,time_last = " + Quote(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 sqlCmd += " WHERE codice = " + Quote(pazienteId);
-                this.ExecuteCommand(sqlCmd);
+                if (!this.ExecuteCommand(sqlCmd))
+                    throw new Exception("Aggiornamento del paziente " + pazienteId + " non riuscito");
                 this.ExecuteCommand("commit");
             }
             catch
             {
+                throw;
             }
             return pazienteId;
         }
@@ -2353,7 +2359,7 @@ namespace DAO.Sylenor
 
         protected string Quote(string Value)
         {
-            return "'" + Value.Replace("'", "''") + "'";
+            return "'" + (Value ?? string.Empty).Replace("'", "''") + "'";
         }
 
         private static string EscapeSql(string value)
@@ -2494,8 +2500,8 @@ namespace DAO.Sylenor
                 millepat.Disconnetti();
                 millepat.Init(mwSwChiamante, mwIdApplicazione, false);
                 millepat.Connetti(mwUsername, mwPassword);
-                InserisciIupNre(idPaziente, idImpegnativa, iup, nre);
-                return;
+                millepat.SelectSingle(idPaziente.IdEsa);
+                handle = millepat.NewObject("i_hl_dataset", "impegnativa");
             }
             
             
@@ -2503,7 +2509,10 @@ namespace DAO.Sylenor
             millepat.Carica(handle, chiave1, "");
             int nrighe = millepat.RowCount(handle);
             if (nrighe == 0)
+            {
+                millepat.DestroyObject(handle);
                 return;
+            }
             millepat.SetRow(handle, "1");
             millepat.ScriviAttributo(handle, "id_aggiuntivo", iup);
             millepat.Aggiorna(handle);
@@ -3438,7 +3447,7 @@ namespace DAO.Sylenor
                 millepat.ScriviAttributo(handle, "nome_esenzione", ese.Nome);
                 millepat.ScriviAttributo(handle, "codice_mw_tipo_esenzione", ese.Sigla);
                 millepat.ScriviAttributo(handle, "data_rilascio", ese.DataRilascio.Value.ToString("yyyy-MM-dd"));
-                millepat.ScriviAttributo(handle, "data_scadenza", ese.DataScadenza.Value.ToString("yyyy-MM-dd"));                
+                millepat.ScriviAttributo(handle, "data_scadenza", ese.DataScadenza.HasValue ? ese.DataScadenza.Value.ToString("yyyy-MM-dd") : "");                
                 millepat.Aggiorna(handle);
             }
             else
@@ -3456,7 +3465,7 @@ namespace DAO.Sylenor
                     if (ese.Id.Equals(idEse))
                     {
                         millepat.ScriviAttributo(handle, "data_rilascio", ese.DataRilascio.Value.ToString("yyyy-MM-dd"));
-                        millepat.ScriviAttributo(handle, "data_scadenza", ese.DataScadenza.Value.ToString("yyyy-MM-dd"));                        
+                        millepat.ScriviAttributo(handle, "data_scadenza", ese.DataScadenza.HasValue ? ese.DataScadenza.Value.ToString("yyyy-MM-dd") : "");                        
                         millepat.ScriviAttributo(handle, "codice_mw_tipo_esenzione", ese.Sigla.ToUpper());
                         millepat.Aggiorna(handle);
                         break;
@@ -3536,7 +3545,7 @@ namespace DAO.Sylenor
                 img.dati = riga["dati"] as string;
                 img.indirizzo = riga["indirizzo"] as string;
                 img.note = riga["note"] as string;
-                img.numero = Convert.ToInt32(riga["numero"]);
+                img.numero = riga.IsNull("numero") ? 0 : Convert.ToInt32(riga["numero"]);
                 img.rowid = riga["rowid"] as string;
                 img.tabella = riga["tabella"] as string;
                 img.time_last = Convert.ToDateTime(riga["time_last"]);
@@ -4115,11 +4124,11 @@ namespace DAO.Sylenor
             foreach (IIdUser idp in idPazienti)
             {
                 idPaz = idPaz + idp.IdEsa + "|";
-                if (nRighe == 500)
+                if (nRighe++ == 500)
                 {
                     nRighe = 1;
-                    idPaz = "";
                     riscontro = millepat.InserisciAvvisoPerCodicePazienti(idPaz, messaggio);
+                    idPaz = "";
                     if (riscontro == null || riscontro == "")
                     {
                         return false;
@@ -4441,6 +4450,7 @@ namespace DAO.Sylenor
 
                     millepat.Aggiorna(handleHL);
                     handle = millepat.LeggiAttributo(handleHL, "id_prescrizione_mw");
+                    millepat.DestroyObject(handleHL);
                 }
                 else if (terapia.ATC != null && !string.IsNullOrEmpty(terapia.Nome))
                 {
@@ -4468,6 +4478,7 @@ namespace DAO.Sylenor
 
                         millepat.Aggiorna(handleHL);
                         handle = millepat.LeggiAttributo(handleHL, "id_prescrizione_mw");
+                        millepat.DestroyObject(handleHL);
                     }
                 }
             }
