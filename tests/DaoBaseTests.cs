@@ -103,6 +103,10 @@ namespace CregManagerApp.Tests
 
             SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "nuova", "050", "116", null, null, null);
             Assert.Throws<UnauthorizedAccessException>(() => SoapConfigurationManager.UpdatePassword("DOGE", "https://127.0.0.1:8006/ws", "", "rossi", "vecchia", "altra", "050", "116", null, null, null));
+
+            // a cert_file that is not found stops the request with its name, not a null reference
+            Registro.setResourceForNation(@"mw_gate\SENZACERT", "cert_file", @"MANCANTE\cert.cer");
+            Assert.Contains("MANCANTE", Assert.Throws<Exception>(() => SoapConfigurationManager.GetSamlAssertion("SENZACERT", "C.1.1", "BNCLGU80A01L219X", credenziali, intestatario)).Message);
         }
 
         [Fact]
@@ -115,14 +119,18 @@ namespace CregManagerApp.Tests
             Registro.setResourceForNation(@"mw_gate\LIGURIA", "use_saml_auth", "1");
             Beans.User intestatario = new Beans.User { CodiceFiscale = "RSSMRA70A01H501U", CodiceRegione = "070", CodiceAsl = "101", IdMw = new Beans.IdMwUser("0000001") };
             Beans.Credenziali credenziali = new Beans.Credenziali { Username = "verdi", Password = "segreta" };
+            string cartellaDiLavoro = Environment.CurrentDirectory;
             try
             {
+                // the serial goes beside the program, where it is read, whatever the working folder
+                Environment.CurrentDirectory = Path.GetTempPath();
                 Assert.NotNull(SoapConfigurationManager.GetSamlAssertion("LIGURIA", "C.1.1", "BNCLGU80A01L219X", credenziali, intestatario));
                 Assert.Equal(cert.SerialNumber, File.ReadAllText(Path.Combine(pds, "LIGURIA", "_aut.tmp")));
                 Assert.NotNull(SoapConfigurationManager.GetSamlAssertion("LIGURIA", "C.1.2", "BNCLGU80A01L219X", credenziali, intestatario));
             }
             finally
             {
+                Environment.CurrentDirectory = cartellaDiLavoro;
                 var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
                 store.Open(OpenFlags.ReadWrite);
                 store.Remove(cert);

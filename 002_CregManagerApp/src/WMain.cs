@@ -827,10 +827,10 @@ namespace CregManagerApp
             string path_catalogo = string.Empty;
             try //RICERCA CATALOGO MMG SE PRESENTE
             {
-                // CreateSubKey opens the key under HKEY_LOCAL_MACHINE and creates it if it is
-                // absent. Without master_path the cast gives null, and Path.Combine then throws
+                // OpenSubKey opens the key under HKEY_LOCAL_MACHINE for reading only. Without the
+                // key or master_path the read throws or gives null, and Path.Combine then throws
                 // into the catch below.
-                using (var registryKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Elvetia-Teltaza\\driver\\siss_soap"))
+                using (var registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Elvetia-Teltaza\\driver\\siss_soap"))
                 {
                     path_catalogo = (string)registryKey.GetValue("master_path");
 

@@ -272,6 +272,8 @@ namespace DAO_BASE
 
                 if ((rd.ContainsKey("cert_file")) && (!String.IsNullOrEmpty(tmp = (string)rd["cert_file"])))
                     values.CertificateToEncryptPassword = DAO.Sylenor.ManagerProxy.getInstance().CertManager.getResourceForAsl(tmp, codiceRegione, codiceAsl);
+                if (values.CertificateToEncryptPassword == null)
+                    throw new Exception("AUTENTICAZIONE FALLITA: certificato non trovato (\"" + tmp + "\"), impossibile effettuare la richiesta del token SAML");
 
                 Log(MethodBase.GetCurrentMethod().Name, "Cert Serial number " + values.CertificateToEncryptPassword.SerialNumber, Utility.Tools.ErrorLevelTypes.Info, _delegateLog);
                 if ((rd.ContainsKey("application_id")) && (!String.IsNullOrEmpty(tmp = (string)rd["application_id"])))
@@ -391,8 +393,8 @@ namespace DAO_BASE
                     // serial; otherwise nothing is saved and the next call asks again.
                     if ((cert != null) && (!String.IsNullOrEmpty(cert.SerialNumber)))
                     {
-                        Directory.CreateDirectory(Path.Combine("PDS", projectId));
-                        File.WriteAllText("PDS\\" + projectId + "\\_aut.tmp", cert.SerialNumber);
+                        Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("PDS", projectId)));
+                        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDS\\" + projectId + "\\_aut.tmp"), cert.SerialNumber);
                     }
                 }
 

@@ -200,7 +200,7 @@ namespace DAO.Sylenor
                 throw new Exception("tipo servizio (" + servizio + ") non previsto");
             }
             RegistryKey baseRegistryKey = Registry.LocalMachine;
-            RegistryKey subKey = baseRegistryKey.OpenSubKey(@"SOFTWARE\Elvetia-Teltaza\mw_gate", true);
+            RegistryKey subKey = baseRegistryKey.OpenSubKey(@"SOFTWARE\Elvetia-Teltaza\mw_gate", false);
             try
             {
                 regionalFileName = subKey.GetValue(idProgetto + "_xsl_path_" + tipoServizio + suffisso).ToString().ToLower();
