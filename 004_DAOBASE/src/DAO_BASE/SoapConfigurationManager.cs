@@ -362,11 +362,13 @@ namespace DAO_BASE
         {
             X509Certificate2 cert = null;
             string certSerialNumber = String.Empty;
+            // Read here, and written after the dialog picks a certificate.
+            string fileTemp = null;
             try
             {
                 // Errors here are only logged: certSerialNumber stays empty and the dialog path
                 // runs instead.
-                string fileTemp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("PDS\\" + projectId, "_aut.tmp"));
+                fileTemp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("PDS\\" + projectId, "_aut.tmp"));
                 FileInfo fi = new FileInfo(fileTemp);
                 if (fi.Exists)
                 {
@@ -394,7 +396,7 @@ namespace DAO_BASE
                     if ((cert != null) && (!String.IsNullOrEmpty(cert.SerialNumber)))
                     {
                         Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("PDS", projectId)));
-                        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDS\\" + projectId + "\\_aut.tmp"), cert.SerialNumber);
+                        File.WriteAllText(fileTemp, cert.SerialNumber);
                     }
                 }
 
