@@ -327,8 +327,8 @@ namespace CregManagerApp.Tests
         public void J8_StampaListaPazientiSullaStampante()
         {
             Avvia();
-            ((ListView)Get("lst_creg")).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
-            Attendi(() => ((ListView)Get("lst_anagrafica_assistiti")).Items.Count > 0, () => "");
+            Lista("lst_creg").Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == id).Selected = true;
+            Attendi(() => Lista("lst_anagrafica_assistiti").Items.Count > 0, () => "nessun paziente");
             // a click on empty space of the request list: no request selected, its patients still listed
             Lista("lst_creg").SelectedItems.Clear();
             // the printer of .ci/run is cups-pdf, which writes each job as a PDF into ~/PDF
