@@ -15,7 +15,7 @@ namespace SyncMLContract {
 
     public Type GetType()
     {
-      if ((object) this._type == null)
+      if (this._type == null)
         return Type.GetType("MilleBridge.DBModel." + this.TableName + ", MilleBridge");
       return this._type;
     }
