@@ -233,7 +233,7 @@ namespace CregManagerApp
             {
                 count++;
 
-                double per_done = (double)((double)count / (double)anagraficheCount);
+                double per_done = (double)count / (double)anagraficheCount;
                 int per_done_int = (int)(per_done * 100);
                 if (per_done_int > 100) per_done_int = 100;
 
