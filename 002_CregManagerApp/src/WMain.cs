@@ -1709,13 +1709,13 @@ namespace CregManagerApp
         /// </summary>
         private string _decode_prest_from_catalogo(string codice)
         {
-            string codice_prestazione = string.Empty;
+            string descrizione_prestazione = string.Empty;
             CatalogoItem _catalogoItem = CatalogoItem.FindItem(CatalogoPrestazioni, codice);
             if (_catalogoItem != null)
             {
-                codice_prestazione = _catalogoItem.DS_PRESTAZIONE_SISS;
+                descrizione_prestazione = _catalogoItem.DS_PRESTAZIONE_SISS;
             }
-            return codice_prestazione;
+            return descrizione_prestazione;
         }
 
         /// <summary>
