@@ -1780,14 +1780,11 @@ namespace CregManagerApp
         }
 
         /// <summary>
-        /// Returns the patient's problem list; the list created first is replaced by the result of
-        /// the call.
+        /// Returns the patient's problem list.
         /// </summary>
         private List<Beans.Problema> _get_lista_problemi(string id_paziente)
         {
-            List<Beans.Problema> problemi = new List<Beans.Problema>();
-            problemi = Globals.Sylenor.GetListaProblemi(id_paziente, false);
-            return problemi;
+            return Globals.Sylenor.GetListaProblemi(id_paziente, false);
         }
 
         /// <summary>
