@@ -18,17 +18,12 @@ namespace CregManagerApp
 
         public static CatalogoItem FindItem(List<CatalogoItem> catalogoPrestazioni, string codice_prestazione)
         {
-            CatalogoItem item = null;
-
-            item = catalogoPrestazioni.Find(
+            return catalogoPrestazioni.Find(
                 delegate(CatalogoItem p)
                 {
                     return p.CD_PRESTAZIONE_SISS == codice_prestazione;
                 }
                 );
-           
-
-            return item;
 
         }
         public static List<CatalogoItem> GetCatalogoPrestazioni(string catalogo_path)
