@@ -1709,13 +1709,13 @@ namespace CregManagerApp
         /// </summary>
         private string _decode_prest_from_catalogo(string codice)
         {
-            string codice_prestazione = string.Empty;
+            string descrizione_prestazione = string.Empty;
             CatalogoItem _catalogoItem = CatalogoItem.FindItem(CatalogoPrestazioni, codice);
             if (_catalogoItem != null)
             {
-                codice_prestazione = _catalogoItem.DS_PRESTAZIONE_SISS;
+                descrizione_prestazione = _catalogoItem.DS_PRESTAZIONE_SISS;
             }
-            return codice_prestazione;
+            return descrizione_prestazione;
         }
 
         /// <summary>
@@ -1780,14 +1780,11 @@ namespace CregManagerApp
         }
 
         /// <summary>
-        /// Returns the patient's problem list; the list created first is replaced by the result of
-        /// the call.
+        /// Returns the patient's problem list.
         /// </summary>
         private List<Beans.Problema> _get_lista_problemi(string id_paziente)
         {
-            List<Beans.Problema> problemi = new List<Beans.Problema>();
-            problemi = Globals.Sylenor.GetListaProblemi(id_paziente, false);
-            return problemi;
+            return Globals.Sylenor.GetListaProblemi(id_paziente, false);
         }
 
         /// <summary>
