@@ -1,68 +1,77 @@
+using System.Collections.Generic;
+
 namespace Beans
 {
-    #region ENUM
-
     /// <summary>
-    /// Definisce il tipi di utente gestiti da sylenor per l'accesso 
+    /// Implementa le caratteristiche specifiche di un utente di Sylenor
     /// </summary>
-    public enum TipoUtente
+    public interface IUser:IPdsUser
     {
         /// <summary>
-        /// L'utente è un amministratore
+        /// Assegna la partita Iva dell'utente
         /// </summary>
-        Amministratore,
+        string PartitaIva { get; set; }
         /// <summary>
-        /// L'utente è un medico di base titolare
+        /// Assegna la tipologia di contratto di esa
         /// </summary>
-        Titolare, 
+        TipoContratto Contratto { get; set; }
         /// <summary>
-        /// L'utente è un medico di base temporaneo
+        /// Il tipo dell'utente utilizzato all'interno di sylenor 
         /// </summary>
-        Sostituto,
+        TipoUtente Tipo { get; set; }
         /// <summary>
-        /// L'utente è un infermiere amministrativo
+        /// Contiene l'identificativo di Sylenor
         /// </summary>
-        Collaboratore,
-        CLM = 5,
-        Infermiere = 6,
-        MEDICO, TS, SPECIALISTA, Anonimo, Estraneo, Professionista,
-        SOSTITUTO = Sostituto, sostituto = Sostituto, titolare = Titolare, PDS = Titolare
-    }
-    public enum TipoContratto
-    {
-        MMG = 0,
-        PLS = 1,
-        MCA = 2,
-        MSP = 3,
-        MSA = 4,
-        MTI = 5,
-        Mmg = MMG, Pls = PLS, MedicoCardiologo = MCA, MedicoServizioPronto = MSP, MedicoSerivizioAssociato = MSA, MedicoTipoInferniera = MTI
-    }
-    #endregion
+        IdMwUser IdMw { get; set; }
+        /// <summary>
+        /// Lista dei titolari associati
+        /// </summary>
+        IList<string> TitolariAssociati { get; set; }
+        /// <summary>
+        /// Sostituto attuale in caso di titolare altrimenti null
+        /// </summary>
+        IdMwUser SostitutoAttualeIdMw { get; set; }
+        /// <summary>
+        /// Configurazione di stampa diretta dell'utente
+        /// </summary>
+        int StampaDiretta { get; set; }
+        /// <summary>
+        /// Stampante di sistema associata all'utente
+        /// </summary>
+        string DefaultPrinter { get; set; }
+        /// <summary>
+        /// Stampante di sistema associata all'utente
+        /// </summary>
+        string DefaultPrinterNoSSN { get; set; }
+        /// <summary>
+        /// Stampante di sistema dematerializzata 
+        /// </summary>
+        string DefaultPrinterDemat { get; set; }
+        /// <summary>
+        /// Stampante di sistema dematerializzata 
+        /// </summary>
+        string DefaultPrinterDematColl { get; set; }
+        /// <summary>
+        /// Indirizzo di domicilio dell'operatore
+        /// </summary>
 
-    /// <summary>
-    /// Contiene i dati di un utente generico di pds.
-    /// </summary>
-    public interface IPdsUser
-    {
+        Indirizzo Domicilio { get; set; }
+
         /// <summary>
-        /// Chiave di accesso a pds
+        /// Numero di telefono ordiario 
         /// </summary>
-        string Username { get; set; }
-        string Cognome { get; set; }
-        string Nome { get; set; }
-        string CodiceRegionale { get; set; }
+
+        string Telefono { get; set; }
+
         /// <summary>
-        /// Codice regione di appartenza dell'utente
+        /// Numero di telefono cellulare
         /// </summary>
-        string CodiceRegione { get; set; }
-        string CodiceFiscale { get; set; }
-        string CodiceAsl { get; set; }
-        string CodiceDistretto { get; set; }
-        string Password { get; set; }
-        string Email { get; set; }
-        bool SonoOspite { get;set; }
-        string CodiceStrutturaSanitaria { get; set; }
-        bool IsSostitutoCensitoAsl { get; set; }
+
+        string Cellulare { get; set; }
+
+        string RrsnetUsername { get; set; }
+
+        string RrsnetPassword { get; set; }
+        string CodiceEsterno { get; set; }
     }
 }
