@@ -207,8 +207,7 @@ namespace Beans
                     }
                 }
 
-            List<PazienteMW> pazienti1 = new List<PazienteMW>(dict.Values);
-            return pazienti1;
+            return new List<PazienteMW>(dict.Values);
         }
 
         private static PPIP DecodePpip(XmlNode nodo, out String pazid)

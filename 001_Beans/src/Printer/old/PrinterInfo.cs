@@ -51,8 +51,7 @@ namespace Beans.Printer.old
         public PrinterInfo Printer_info_get(string printerName)
         {
             // Returns null when no printer has exactly that name.
-            PrinterInfo printerfound = PrinterInfo.Find(delegate(PrinterInfo p) { return p.Name == printerName; });
-            return printerfound;
+            return PrinterInfo.Find(delegate(PrinterInfo p) { return p.Name == printerName; });
         }
 
         public void Printer_info_set(string printerName, string ml, string mt)
