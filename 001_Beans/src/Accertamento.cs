@@ -910,7 +910,6 @@ namespace Beans
         /// <param name="value">Value.</param>
         public void SetValuey(string key_name, string value)
         {
-            string ret = string.Empty;
             switch (key_name)
             {
                 case "codice_mw_tipo_prescrizione":

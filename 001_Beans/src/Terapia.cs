@@ -662,7 +662,6 @@ namespace Beans
 
         public void SetValuey(string key_name, string value)
         {
-            string val = string.Empty;
             switch (key_name)
             {
                 case "codice_minsan":
