@@ -102,8 +102,8 @@ namespace Beans
                     Nome = value;
                     break;
                 case "data_scadenza":
-                    DateTime estensione;
-                    datascadenza = DateTime.TryParse(value, out estensione) ? estensione : (DateTime?)null;
+                    DateTime scadenza;
+                    datascadenza = DateTime.TryParse(value, out scadenza) ? scadenza : (DateTime?)null;
                     break;
                 case "data_rilascio":
                     DateTime rilascio;
@@ -120,25 +120,25 @@ namespace Beans
         /// <returns></returns>
         public string ValueFromKey(string key_name)
         {
-            string user = string.Empty;
+            string valore = string.Empty;
 
             switch (key_name)
             {
                 case "codice_nazionale_esenzione":
-                    user = Codice;
+                    valore = Codice;
                     break;
                 case "nome_esenzione":
-                    user = Nome;
+                    valore = Nome;
                     break;
                 case "data_rilascio":
-                    user = DataRilascio == null ? "[N/A]" : DataRilascio.Value.ToString("yyyy-MM-dd");
+                    valore = DataRilascio == null ? "[N/A]" : DataRilascio.Value.ToString("yyyy-MM-dd");
                     break;
                 case "data_scadenza":
-                    user = DataScadenza == null ? "[N/A]" : DataScadenza.Value.ToString("yyyy-MM-dd");
+                    valore = DataScadenza == null ? "[N/A]" : DataScadenza.Value.ToString("yyyy-MM-dd");
                     break;
             }
 
-            return user;
+            return valore;
         }
     }
 
