@@ -546,64 +546,64 @@ namespace Beans
             string prefisso = "";
             switch (codiceRegione)
             {
-                case "130":
+                case Regione.ABRUZZO:
                     prefisso = "IZ";
                     break;
-                case "170":
+                case Regione.BASILICATA:
                     prefisso = "NB";
                     break;
-                case "041":
+                case Regione.BOLZANO:
                     prefisso = "CB";
                     break;
-                case "150":
+                case Regione.CAMPANIA:
                     prefisso = "CC";
                     break;
-                case "080":
+                case Regione.EMILIA_ROMAGNA:
                     prefisso = "IS";
                     break;
-                case "060":
+                case Regione.FRIULI_VENEZIA_GIULIA:
                     prefisso = "FV";
                     break;
-                case "120":
+                case Regione.LAZIO:
                     prefisso = "LA";
                     break;
-                case "070":
+                case Regione.LIGURIA:
                     prefisso = "IL";
                     break;
-                case "030":
+                case Regione.LOMBARDIA:
                     prefisso = "LS";
                     break;
-                case "110":
+                case Regione.MARCHE:
                     prefisso = "CM";
                     break;
-                case "140":
+                case Regione.MOLISE:
                     prefisso = "CL";
                     break;
-                case "010":
+                case Regione.PIEMONTE:
                     prefisso = "CP";
                     break;
-                case "160":
+                case Regione.PUGLIA:
                     prefisso = "PU";
                     break;
-                case "200":
+                case Regione.SARDEGNA:
                     prefisso = "SA";
                     break;
-                case "190":
+                case Regione.SICILIA:
                     prefisso = "NS";
                     break;
-                case "090":
+                case Regione.TOSCANA:
                     prefisso = "CT";
                     break;
-                case "042":
+                case Regione.TRENTO:
                     prefisso = "IA";
                     break;
-                case "100":
+                case Regione.UMBRIA:
                     prefisso = "IU";
                     break;
-                case "020":
+                case Regione.VALDAOSTA:
                     prefisso = "VD";
                     break;
-                case "050":
+                case Regione.VENETO:
                     prefisso = "CV";
                     break;
             }
