@@ -8,7 +8,7 @@ namespace Beans
     {
         private Dictionary<ExtendedImpegnativaType, string> estesi = new Dictionary<ExtendedImpegnativaType, string>();
 
-        // tutti i chiamanti passano true; dal codice non si ricava a cosa serva il flag
+        // il flag non è usato; tutti i chiamanti passano true
         public Impegnativa(bool flag) { }
 
         public string Id { get; set; }
