@@ -985,8 +985,7 @@ namespace CregManagerApp
         /// <summary>
         /// Refills the request list with the requests stored for the doctor's regional code and
         /// clears the patient and service lists, which belonged to the previous selection. Other
-        /// handlers read column 2 of this list as the request id and column 1 as the date used in
-        /// printing.
+        /// handlers read column 2 of this list as the request id.
         /// </summary>
         private void _load_creg()
         {
