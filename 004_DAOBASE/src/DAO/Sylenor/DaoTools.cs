@@ -138,11 +138,11 @@ namespace DAO.Sylenor
                 }
                 else
                 {
-                    string t1 = "PRINT";
-                    string t2 = "VIEW";
+                    string titoloPrint = "PRINT";
+                    string titoloView = "VIEW";
 
-                    string suffissoPrint = "_" + t1;
-                    string suffissoView = "_" + t2;
+                    string suffissoPrint = "_" + titoloPrint;
+                    string suffissoView = "_" + titoloView;
                     if (servizio == "SATPE")
                     {
                         string code = Tools.GetValue(xmlEndDoc, xmlEndDoc.DocumentElement.Name + "/code/@code");
@@ -153,14 +153,14 @@ namespace DAO.Sylenor
                     string cda_print_xsltFileName = GetXsltPerCda(idProgetto, servizio, suffissoPrint);
                     if (!string.IsNullOrEmpty(cda_print_xsltFileName))
                     {
-                        XmlProcessingInstruction pi = xmlEndDoc.CreateProcessingInstruction("xml-stylesheet", "type=\"text/xsl\" href=\"" + cda_print_xsltFileName + "\" title=\"" + t1 + "\"");
+                        XmlProcessingInstruction pi = xmlEndDoc.CreateProcessingInstruction("xml-stylesheet", "type=\"text/xsl\" href=\"" + cda_print_xsltFileName + "\" title=\"" + titoloPrint + "\"");
                         xmlEndDoc.InsertBefore(pi, xmlEndDoc.DocumentElement);
                     }
 
                     string cda_view_xsltFileName = GetXsltPerCda(idProgetto, servizio, suffissoView);
                     if (!string.IsNullOrEmpty(cda_view_xsltFileName))
                     {
-                        XmlProcessingInstruction pi = xmlEndDoc.CreateProcessingInstruction("xml-stylesheet", "type=\"text/xsl\" href=\"" + cda_view_xsltFileName + "\" title=\"" + t2 + "\"");
+                        XmlProcessingInstruction pi = xmlEndDoc.CreateProcessingInstruction("xml-stylesheet", "type=\"text/xsl\" href=\"" + cda_view_xsltFileName + "\" title=\"" + titoloView + "\"");
                         xmlEndDoc.InsertBefore(pi, xmlEndDoc.DocumentElement);
                     }
                 }
