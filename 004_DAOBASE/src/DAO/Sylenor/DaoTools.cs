@@ -275,7 +275,7 @@ namespace DAO.Sylenor
             XmlDocument inputXd; XmlNamespaceManager imputNsm;
             string xpath;
             string idRegione, idASL, idStruttura;
-            string uniqueId, hash;
+            string uniqueId, documentCode;
 
             string docAdtId = string.Empty;
             string docProviderPrefix;
@@ -459,7 +459,7 @@ namespace DAO.Sylenor
                     documentNsm.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchemainstance");
                     string documentXpath = "dns:" + documentXd.DocumentElement.Name;
 
-                    hash = Tools.GetValue(documentXd, documentNsm, documentXpath + "/dns:code/@code");
+                    documentCode = Tools.GetValue(documentXd, documentNsm, documentXpath + "/dns:code/@code");
 
                     string root = Tools.GetValue(documentXd, documentNsm, documentXpath + "/dns:id/@root");
                     string extension = Tools.GetValue(documentXd, documentNsm, documentXpath + "/dns:id/@extension");
@@ -492,7 +492,7 @@ namespace DAO.Sylenor
                 else
                 {
                     uniqueId = "TODO";
-                    hash = "TODO";
+                    documentCode = "TODO";
                 }
             }
             catch (Exception ex)
@@ -532,8 +532,8 @@ namespace DAO.Sylenor
                     }
                     else if (servizio == "SATPE")
                     {
-                        docAdtId = hash;
-                        if (hash == "57833-6")
+                        docAdtId = documentCode;
+                        if (documentCode == "57833-6")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Farmaceutica";
                             docAdtTypeCode = "LOINC";
@@ -542,7 +542,7 @@ namespace DAO.Sylenor
                             docProviderId = docProviderPrefix + "_ctc003";
                             docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
                         }
-                        else if (hash == "57832-8")
+                        else if (documentCode == "57832-8")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Specialistica";
                             docAdtTypeCode = "LOINC";
@@ -551,7 +551,7 @@ namespace DAO.Sylenor
                             docProviderId = docProviderPrefix + "_ctc004";
                             docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
                         }
-                        else if (hash == "57831-0")
+                        else if (documentCode == "57831-0")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Riabilitativa";
                             docAdtTypeCode = "LOINC";
@@ -560,7 +560,7 @@ namespace DAO.Sylenor
                             docProviderId = docProviderPrefix + "_ctc005";
                             docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
                         }
-                        else if (hash == "57830-2")
+                        else if (documentCode == "57830-2")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione di Ricovero";
                             docAdtTypeCode = "LOINC";
@@ -569,7 +569,7 @@ namespace DAO.Sylenor
                             docProviderId = docProviderPrefix + "_ctc006";
                             docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
                         }
-                        else if (hash == "57829-4")
+                        else if (documentCode == "57829-4")
                         {
                             docAdtTypeCodeDisplayName = "Presidi e Ausili";
                             docAdtTypeCode = "LOINC";
@@ -578,7 +578,7 @@ namespace DAO.Sylenor
                             docProviderId = docProviderPrefix + "_ctc007";
                             docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
                         }
-                        else if (hash == "57834-4")
+                        else if (documentCode == "57834-4")
                         {
                             docAdtTypeCodeDisplayName = "Richiesta Trasporto";
                             docAdtTypeCode = "LOINC";
@@ -619,7 +619,7 @@ namespace DAO.Sylenor
                         docProviderId = docProviderPrefix + "_ctc003";
                         docProviderTypeCodeScheme = docProviderTypeCode + " contentTypeCodes";
 
-                        if (hash == "57833-6")
+                        if (documentCode == "57833-6")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Farmaceutica";
                             docAdtId = docProviderPrefix + "_tc004";
@@ -629,7 +629,7 @@ namespace DAO.Sylenor
                             docInfRomotaTypeCode = docProviderPrefix + "_cc003";
                             docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes";
                         }
-                        else if (hash == "57832-8")
+                        else if (documentCode == "57832-8")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Specialistica";
                             docAdtId = docProviderPrefix + "_tc003";
@@ -639,7 +639,7 @@ namespace DAO.Sylenor
                             docInfRomotaTypeCode = docProviderPrefix + "_cc002";
                             docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes";
                         }
-                        else if (hash == "57831-0")
+                        else if (documentCode == "57831-0")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Riabilitativa";
                             docAdtId = docProviderPrefix + "_tc007";
@@ -649,7 +649,7 @@ namespace DAO.Sylenor
                             docInfRomotaTypeCode = docProviderPrefix + "_cc007";
                             docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes";
                         }
-                        else if (hash == "57830-2")
+                        else if (documentCode == "57830-2")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione di Ricovero";
                             docAdtId = docProviderPrefix + "_tc008";
@@ -659,7 +659,7 @@ namespace DAO.Sylenor
                             docInfRomotaTypeCode = docProviderPrefix + "_cc008";
                             docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes";
                         }
-                        else if (hash == "57829-4")
+                        else if (documentCode == "57829-4")
                         {
                             docAdtTypeCodeDisplayName = "Prescrizione Presidi Ausili";
                             docAdtId = docProviderPrefix + "_tc009";
@@ -669,7 +669,7 @@ namespace DAO.Sylenor
                             docInfRomotaTypeCode = docProviderPrefix + "_cc009";
                             docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes";
                         }
-                        else if (hash == "57834-4")
+                        else if (documentCode == "57834-4")
                         {
                             docAdtTypeCodeDisplayName = "Richiesta di Trasporto";
                             docAdtId = docProviderPrefix + "_tc010";
@@ -752,14 +752,14 @@ namespace DAO.Sylenor
                         docInfRomotaTypeCode = docProviderPrefix + "_cc_2001";
                         docInfRomotaTypeCodeScheme = docProviderTypeCode + " classCodes v1";
 
-                        docAdtId = hash;
+                        docAdtId = documentCode;
                         if (idProgetto == "AOSTA_FSE")
                         {
                             Tools.SetValue(inputXd, imputNsm, xpath + "/rim:ExtrinsicObject/rim:Classification[@classificationScheme=\"urn:uuid:a09d5840-386c-46f2-b5ad-9c3699a4309d\"]/@nodeRepresentation", "PDF");
                             Tools.SetValue(inputXd, imputNsm, xpath + "/rim:ExtrinsicObject/rim:Classification[@classificationScheme=\"urn:uuid:a09d5840-386c-46f2-b5ad-9c3699a4309d\"]/rim:Name/rim:LocalizedString/@value", "PDF");
                             Tools.SetValue(inputXd, imputNsm, xpath + "/rim:ExtrinsicObject/rim:Classification[@classificationScheme=\"urn:uuid:a09d5840-386c-46f2-b5ad-9c3699a4309d\"]/rim:Slot[@name=\"codingScheme\"]/rim:ValueList/rim:Value", "2.16.840.1.113883.2.9.3.3.6.1.6");
 
-                            if (hash == "57833-6")
+                            if (documentCode == "57833-6")
                             {
                                 docAdtTypeCodeDisplayName = "Promemoria Prescrizione Farmaceutica";
                                 docAdtId = "x1v1_tc_700000";
@@ -774,27 +774,27 @@ namespace DAO.Sylenor
                         else
                         {
                             docAdtTypeCode = "2.16.840.1.113883.6.1";
-                            if (hash == "57833-6")
+                            if (documentCode == "57833-6")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione farmaceutica";
                             }
-                            else if (hash == "57832-8")
+                            else if (documentCode == "57832-8")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione specialistica";
                             }
-                            else if (hash == "57831-0")
+                            else if (documentCode == "57831-0")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione riabilitativa";
                             }
-                            else if (hash == "57830-2")
+                            else if (documentCode == "57830-2")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione ricovero";
                             }
-                            else if (hash == "57829-4")
+                            else if (documentCode == "57829-4")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione presidi/ausili";
                             }
-                            else if (hash == "57834-4")
+                            else if (documentCode == "57834-4")
                             {
                                 docAdtTypeCodeDisplayName = "Prescrizione di trasporto";
                             }
