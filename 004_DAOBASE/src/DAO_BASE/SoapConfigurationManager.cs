@@ -420,12 +420,12 @@ namespace DAO_BASE
         /// </summary>
         public static string ReadSyncServer(string projectId, string codiceRegione)
         {
-            string wsSecurityUrl = null;
+            string timeSyncServer = null;
             string tmp = (string)DAO.Sylenor.ManagerProxy.getInstance().PropertiesManager.getResourceForRegion(@"mw_gate\" + projectId, "ntp_url", codiceRegione);
             if (!string.IsNullOrEmpty(tmp))
-                wsSecurityUrl = tmp;
+                timeSyncServer = tmp;
             
-            return wsSecurityUrl;
+            return timeSyncServer;
         }
     }
 }
