@@ -39,9 +39,7 @@ namespace DAO_BASE
                 return null;
             }
 
-            X509Certificate2 censVRCertificate = new X509Certificate2(certificateFile);
-
-            return censVRCertificate;
+            return new X509Certificate2(certificateFile);
         }
 
         public bool remove(string keyName, string region, string asl)

@@ -13,8 +13,7 @@ namespace DAO_BASE
 	
         private static string GetSmtpPortByRegistry()
         {
-            string smtpMailServerPort =(string) DAO.Sylenor.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "smtpMailServerPort");
-            return smtpMailServerPort;
+            return (string) DAO.Sylenor.ManagerProxy.getInstance().PropertiesManager.getResourceForNation("", "smtpMailServerPort");
         }
 
 

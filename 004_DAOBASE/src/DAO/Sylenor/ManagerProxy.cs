@@ -97,9 +97,7 @@ namespace DAO.Sylenor
             string xmlString = ManagerProxy.getInstance().XsltManager.getResource(fileName);
 
             StringReader stringReader = new StringReader(xmlString);
-            XmlTextReader xmlReader = new XmlTextReader(absoluteUri.ToString(), stringReader);
-
-            return xmlReader;
+            return new XmlTextReader(absoluteUri.ToString(), stringReader);
         }
     }
 
@@ -112,16 +110,13 @@ namespace DAO.Sylenor
             string xmlString = File.ReadAllText(absoluteUri.LocalPath, Encoding.UTF8);
 
             StringReader stringReader = new StringReader(xmlString);
-            XmlTextReader xmlReader = new XmlTextReader(absoluteUri.ToString(), stringReader);
-
-            return xmlReader;
+            return new XmlTextReader(absoluteUri.ToString(), stringReader);
         }
 
         public override Uri ResolveUri(Uri baseUri, string relativeUri)
         {
             string fileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, System.IO.Path.Combine("xslt", relativeUri));
-            Uri uri = new Uri(fileName);
-            return uri;
+            return new Uri(fileName);
         }
     }
 }
