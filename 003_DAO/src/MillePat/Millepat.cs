@@ -885,10 +885,10 @@ namespace DAO.MillePat
             this.RiconnettiSeServe();
             object[] args = { Tipo, Parametro, "" };
 
-            string erinite_result = (string)ole_millepatType.InvokeMember("genera_xml_extract32k",
+            string genera_xml_extract32k_result = (string)ole_millepatType.InvokeMember("genera_xml_extract32k",
                             System.Reflection.BindingFlags.InvokeMethod, null,
                             ole_millepat, args);
-            return erinite_result;
+            return genera_xml_extract32k_result;
         }
 
         public string GeneraPublImpegnativaString(string codicePaziente, string rowidImpegnativa)
@@ -977,11 +977,11 @@ namespace DAO.MillePat
             this.RiconnettiSeServe();
             object[] args = { Certificato, Sql};
 
-            string erinite_result = (string)ole_millepatType.InvokeMember("sql_dump_string",
+            string sql_dump_string_result = (string)ole_millepatType.InvokeMember("sql_dump_string",
                System.Reflection.BindingFlags.InvokeMethod, null,
                ole_millepat, args);
 
-            return erinite_result;
+            return sql_dump_string_result;
         }
 
         /// <summary>
@@ -992,10 +992,10 @@ namespace DAO.MillePat
             this.RiconnettiSeServe();
             object[] args = { scodice, srowid, tipo_ext, valore };
 
-            string erinite_result = (string)ole_millepatType.InvokeMember("set_extended_per_impegnativa",
+            string set_extended_per_impegnativa_result = (string)ole_millepatType.InvokeMember("set_extended_per_impegnativa",
                System.Reflection.BindingFlags.InvokeMethod, null,
                ole_millepat, args);
-            return erinite_result;
+            return set_extended_per_impegnativa_result;
         }
 
         /// <summary>
@@ -1006,10 +1006,10 @@ namespace DAO.MillePat
             this.RiconnettiSeServe();
             object[] args = { scodice, srowid, tipo_ext };
 
-            string erinite_result = (string)ole_millepatType.InvokeMember("get_extended_per_impegnativa",
+            string get_extended_per_impegnativa_result = (string)ole_millepatType.InvokeMember("get_extended_per_impegnativa",
                System.Reflection.BindingFlags.InvokeMethod, null,
                ole_millepat, args);
-            return erinite_result;
+            return get_extended_per_impegnativa_result;
         }
 
         /// <summary>
@@ -1023,11 +1023,11 @@ namespace DAO.MillePat
             this.RiconnettiSeServe();
             object[] args = { Certificato, Sql };
 
-            string erinite_result = (string)ole_millepatType.InvokeMember("sql_exec",
+            string sql_exec_result = (string)ole_millepatType.InvokeMember("sql_exec",
                System.Reflection.BindingFlags.InvokeMethod, null,
                ole_millepat, args);
 
-            return erinite_result;
+            return sql_exec_result;
         }
 
         public int RowCount(string handle)
@@ -1075,8 +1075,8 @@ namespace DAO.MillePat
         /// <returns>xml da analizzare</returns>
         public string sql_dump_large_string(string certificato, string Sql)
         {
-            string erinite_result = string.Empty;
-            string erinite_result_final = string.Empty;
+            string sql_dump_large_string_get_result = string.Empty;
+            string sql_dump_large_string_result = string.Empty;
 
             //memorizzo il risultato in 2 passi
             string xml_handle = string.Empty;
@@ -1090,16 +1090,16 @@ namespace DAO.MillePat
             {
                 object[] args_handle_get = { xml_handle };
 
-                erinite_result = (string)ole_millepatType.InvokeMember("sql_dump_large_string_get",
+                sql_dump_large_string_get_result = (string)ole_millepatType.InvokeMember("sql_dump_large_string_get",
                     System.Reflection.BindingFlags.InvokeMethod, null,
                     ole_millepat, args_handle_get);
 
-                erinite_result_final += erinite_result;
+                sql_dump_large_string_result += sql_dump_large_string_get_result;
 
-            } while (!string.IsNullOrEmpty(erinite_result));
+            } while (!string.IsNullOrEmpty(sql_dump_large_string_get_result));
 
 
-            return erinite_result_final;
+            return sql_dump_large_string_result;
         }
 
 
