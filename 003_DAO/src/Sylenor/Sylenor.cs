@@ -4045,9 +4045,9 @@ namespace DAO.Sylenor
             if (listaEsenzioni.Count > 0)
             {
                 sqlCmd += " AND cart_paz_ese.rowid IN (";
-                foreach (Esenzione scoria in listaEsenzioni)
+                foreach (Esenzione esenzione in listaEsenzioni)
                 {
-                    sqlCmd += "'" + EscapeSql(scoria.Id) + "'" + ",";
+                    sqlCmd += "'" + EscapeSql(esenzione.Id) + "'" + ",";
                 }
 
                 sqlCmd = sqlCmd.Remove(sqlCmd.Length - 1, 1);
