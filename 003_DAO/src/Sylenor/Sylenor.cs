@@ -3070,22 +3070,22 @@ namespace DAO.Sylenor
 
         public List<String> ExecuteSelect(String query)
         {
-            string images = this.millepat.SqlDumpString("TODO", query);
+            string dump = this.millepat.SqlDumpString("TODO", query);
   
-            if (string.IsNullOrEmpty(images)) return new List<string>();
+            if (string.IsNullOrEmpty(dump)) return new List<string>();
 
-            List<string> _res = Elvetia.Sylenor.Contract.Utils.StringToList(images.Split('\n'));
+            List<string> _res = Elvetia.Sylenor.Contract.Utils.StringToList(dump.Split('\n'));
             _res.RemoveAll(item => string.IsNullOrEmpty(item));
             return _res;
         }
 
         public List<String> ExecuteSelectLarge(String query)
         {
-            string images = this.millepat.sql_dump_large_string(string.Empty, query);
+            string dump = this.millepat.sql_dump_large_string(string.Empty, query);
 
-            if (string.IsNullOrEmpty(images)) return new List<string>();
+            if (string.IsNullOrEmpty(dump)) return new List<string>();
 
-            List<string> _res = Elvetia.Sylenor.Contract.Utils.StringToList(images.Split('\n'));
+            List<string> _res = Elvetia.Sylenor.Contract.Utils.StringToList(dump.Split('\n'));
 
             //Verifico che la linea spezzata da sql_dump_large_string venga unita con la successiva
             for (int rowIndex = 0; rowIndex < _res.Count - 1; rowIndex++)
