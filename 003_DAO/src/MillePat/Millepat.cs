@@ -452,15 +452,13 @@ namespace DAO.MillePat
 
         public string Carica(string Handle, string Parametri, string ordinamento)
         {
-            string tipomw = this.CallMethodPipe(Handle, "carica", Parametri);
-            return tipomw;
+            return this.CallMethodPipe(Handle, "carica", Parametri);
         }
 
 
         public string CaricaNuovo(string Handle, string Parametri)
         {
-            string tipomw = this.CallMethodPipe(Handle, "carica_nuovo", Parametri);
-            return tipomw;
+            return this.CallMethodPipe(Handle, "carica_nuovo", Parametri);
         }
 
         public void SelectSingle(string id)
