@@ -2100,16 +2100,14 @@ namespace DAO.Sylenor
         {
             String idPaziente = idPazienteFromCambiatoPaziente();
             if (string.IsNullOrEmpty(idPaziente)) return null;
-            Paziente paz = GetPaziente(idPaziente);
-            return paz;
+            return GetPaziente(idPaziente);
         }
 
         public Paziente GetUltimoPazienteSelezionatoLight()
         {
             String idPaziente = idPazienteFromCambiatoPaziente();
             if (string.IsNullOrEmpty(idPaziente)) return null;
-            Paziente paz = GetPazientePerFlussi(idPaziente);
-            return paz;
+            return GetPazientePerFlussi(idPaziente);
         }
 
         public string idPazienteFromCambiatoPaziente()
@@ -2722,8 +2720,7 @@ namespace DAO.Sylenor
         public String GeneraXmlString(string tipoXml, IIdUser idPaziente, String filtro)
         {
             millepat.SelectSingle(idPaziente.IdEsa);
-            string res = millepat.GeneraXmlString(tipoXml, filtro);
-            return res;
+            return millepat.GeneraXmlString(tipoXml, filtro);
         }
 
         [Obsolete("Utilizzare GeneraPublImpegnativaString")]
@@ -2777,8 +2774,7 @@ namespace DAO.Sylenor
         public string GeneraXmlImpegnativaString(IIdUser idPaziente, string idImpegnativa)
         {
             millepat.Carica("non_filtrare_per_data|anche_deceduti|id=" + idPaziente.IdEsa, "");
-            string res = millepat.GeneraXmlString("Publ_Impegnativa", "rowid=" + idImpegnativa);
-            return res;
+            return millepat.GeneraXmlString("Publ_Impegnativa", "rowid=" + idImpegnativa);
         }
 
         public String GeneraXmlAnagraficaString(string idPaziente)
@@ -2789,12 +2785,10 @@ namespace DAO.Sylenor
 
         public string GeneraXmlAnagraficaString(IIdUser idPaziente)
         {
-            string s;
             string pazienteSelezionato = millepat.LeggiAttributo("id");
             if (pazienteSelezionato != idPaziente.IdEsa)
                 millepat.SelectSingle(idPaziente.IdEsa);
-            s = millepat.GeneraXmlString("Publ_Paziente", "rowid=" + idPaziente.IdEsa);
-            return s;
+            return millepat.GeneraXmlString("Publ_Paziente", "rowid=" + idPaziente.IdEsa);
         }
 
         public void SalvaCommentoImpegnativa(string idPaziente, string IdImpegnativa, string commento)
@@ -3117,9 +3111,7 @@ namespace DAO.Sylenor
         private DataTable ExecuteSelect(String query, String[] campi)
         {
             List<String> result = ExecuteSelect(query);
-            DataTable listaCodiciEsenzioni = GetDataTableFromListofString(result, campi);
-
-            return listaCodiciEsenzioni;
+            return GetDataTableFromListofString(result, campi);
         }
 
         public DataTable GetDataTableFromListofString(List<String> resArray, String[] campi)
