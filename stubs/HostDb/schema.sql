@@ -1,6 +1,6 @@
 -- Stand-in for the database of the medical-records host program (the "Sylenor.Server" COM host and its
 -- direct back end). Table and column names are those the project's code names: the host SQL in
--- 003_DAO (Sylenor.cs, MillepatPorting.cs), the host datasets and their attributes. Dates are TEXT (yyyy-MM-dd).
+-- DAO (Sylenor.cs, MillepatPorting.cs), the host datasets and their attributes. Dates are TEXT (yyyy-MM-dd).
 -- Ids: users 7 chars, patients (codice) 22 chars; record ids are the rowid.
 
 -- Users (doctors and staff) and their links (figure: ut_code works for titolare fi_medi)

@@ -1,4 +1,4 @@
-// Stand-in for the medical-records host program reached as COM ProgID "Sylenor.Server" (003_DAO Millepat.cs calls it
+// Stand-in for the medical-records host program reached as COM ProgID "Sylenor.Server" (DAO Millepat.cs calls it
 // with Type.InvokeMember; every argument and result is a string). It works on the host stand-in database
 // (stubs/HostDb): session and users, main patient cursor, dataset handles, options, prescriptions and raw SQL.
 using System;

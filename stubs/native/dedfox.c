@@ -1,4 +1,4 @@
-/* Stand-in for dedfox.dll, the dBase engine behind DAO.Transcod.TransCod (003_DAO/src/Transcod/TransCod.cs).
+/* Stand-in for dedfox.dll, the dBase engine behind DAO.Transcod.TransCod (DAO/src/Transcod/TransCod.cs).
    Reads a dBase III .dbf (header, field descriptors, records; deleted records are skipped) into memory.
    Index tags are expressions of character fields joined by '+', each FIELD or UPPER(FIELD); a key is the
    fields' raw text at full width. ObjSeek finds, in tag order, the first record whose key begins with the

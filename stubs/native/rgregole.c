@@ -1,4 +1,4 @@
-/* Stand-in for rgregole.dll, the regional rules library (class RGRegole in 003_DAO ProfileManager.cs).
+/* Stand-in for rgregole.dll, the regional rules library (class RGRegole in DAO ProfileManager.cs).
    Exemption codes are converted through the host stand-in's table tabella_conversione_esenzioni
    (codice_mw = national code of the host, codice_libretto = code on the exemption booklet,
    codice_reg = regional code, codice_regione); "" when there is no conversion. The ASL, ICD9 and
